@@ -1,0 +1,16 @@
+using System;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+
+[Serializable]
+public class bullets : UnityEngine.MonoBehaviour
+{
+public bullets() {
+}
+public virtual void Start() {
+}
+public virtual void Update() {
+}
+public virtual void Main() {
+}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SkinChanger : MonoBehaviour {
+	
+	[HideInInspector]
+	public GUISkin skin;
+}

@@ -1,0 +1,1 @@
+public enum MegaEffectAxis { X, Y, XY, }

@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public enum MegaMeltMat { Ice, Glass, Jelly, Plastic, Custom }

@@ -1,0 +1,1 @@
+public enum MegaWeightChannel { Red , Green , Blue , Alpha, None }

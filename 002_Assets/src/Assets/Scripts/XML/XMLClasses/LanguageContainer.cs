@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Xml.Serialization;
+
+public class LanguageContainer {
+    [XmlElement("Language")]
+    public Language[] languages;
+}

@@ -1,0 +1,17 @@
+/// <summary>
+/// Selection state of an object 
+/// </summary>
+public enum SelectState
+{
+	SELECTED,
+	DESELECTED,
+	MOUSE_DOWN,
+    NEW_SELECTED,
+    NEW_DESELECTED,
+    NEW_SELECTED_CONTROL,
+    NEW_SELECTED_SHIFT,
+    NEW_SELECTED_CONTROL_SHIFT,
+    NEW_DESELECTED_CONTROL,
+    NEW_DESELECTED_SHIFT,
+    NEW_DESELECTED_CONTROL_SHIFT
+}

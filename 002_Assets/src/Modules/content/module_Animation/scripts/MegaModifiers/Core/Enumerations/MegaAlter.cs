@@ -1,0 +1,1 @@
+public enum MegaAlter { Offset, Scale, Both }		// Type of attribute: Offset, Scale or both

@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public enum MegaRubberType { Custom, SoftRubber, HardRubber, Jelly, SoftLatex }

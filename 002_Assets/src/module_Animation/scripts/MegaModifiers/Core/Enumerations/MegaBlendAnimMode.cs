@@ -1,0 +1,1 @@
+public enum MegaBlendAnimMode { Replace, Additive }

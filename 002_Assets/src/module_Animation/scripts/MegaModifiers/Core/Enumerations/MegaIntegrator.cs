@@ -1,0 +1,1 @@
+public enum MegaIntegrator { Euler, Verlet, VerletTimeCorrected, MidPoint }

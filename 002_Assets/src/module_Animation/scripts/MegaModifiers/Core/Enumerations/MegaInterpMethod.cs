@@ -1,0 +1,1 @@
+public enum MegaInterpMethod { None, Linear, Bez }

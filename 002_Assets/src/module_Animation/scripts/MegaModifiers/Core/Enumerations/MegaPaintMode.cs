@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public enum MegaPaintMode {	Add, Subtract, Set, Multiply }

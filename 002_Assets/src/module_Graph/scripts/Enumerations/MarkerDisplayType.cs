@@ -1,0 +1,8 @@
+/// <summary>
+/// Marker display type a graph.
+/// </summary>
+public enum MarkerDisplayType
+{
+    NONE,
+    ALL
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Mega Modifier Fall-Off.
+/// </summary>
+public enum MegaFallOff
+{
+    Gauss,
+    Linear,
+    Point,
+}

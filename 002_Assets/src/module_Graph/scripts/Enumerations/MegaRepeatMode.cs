@@ -1,0 +1,1 @@
+public enum MegaRepeatMode {  Loop, Clamp, PingPong }

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Mega Normal Type.
+/// </summary>
+public enum MegaNormType
+{
+  Normals,
+  Vertices,
+  Average
+}

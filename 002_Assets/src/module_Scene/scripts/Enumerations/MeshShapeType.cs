@@ -1,0 +1,7 @@
+/// <summary>
+/// Mesh shape type.
+/// </summary>
+public enum MeshShapeType
+{
+  Fill, Tube, Line, Lathe
+}

@@ -1,0 +1,6 @@
+using System.Xml.Serialization;
+
+public class NewsContainer{
+	[XmlElement("News")]
+	public News[] news;
+}
