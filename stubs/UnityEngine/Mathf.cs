@@ -1,0 +1,80 @@
+// Stand-in for UnityEngine's Mathf (float math with Unity's semantics).
+using System;
+
+namespace UnityEngine
+{
+	public struct Mathf
+	{
+		public const float PI = (float)Math.PI;
+		public const float Infinity = float.PositiveInfinity;
+		public const float Deg2Rad = PI * 2f / 360f;
+		public const float Rad2Deg = 1f / Deg2Rad;
+
+		public static float Sin(float f) { return (float)Math.Sin(f); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		public static float Tan(float f) { return (float)Math.Tan(f); }
+		public static float Atan(float f) { return (float)Math.Atan(f); }
+		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+
+		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
+		public static float Min(params float[] values)
+		{
+			if (values.Length == 0) return 0f;
+			float m = values[0];
+			for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
+			return m;
+		}
+
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static float Max(params float[] values)
+		{
+			if (values.Length == 0) return 0f;
+			float m = values[0];
+			for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
+			return m;
+		}
+
+		// Math.Round rounds halves to even, as Unity's Mathf.Round does.
+		public static float Round(float f) { return (float)Math.Round(f); }
+		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+		public static float Floor(float f) { return (float)Math.Floor(f); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f); }
+		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+
+		public static float Clamp(float value, float min, float max)
+		{
+			if (value < min) value = min;
+			else if (value > max) value = max;
+			return value;
+		}
+
+		public static int Clamp(int value, int min, int max)
+		{
+			if (value < min) value = min;
+			else if (value > max) value = max;
+			return value;
+		}
+
+		public static float Clamp01(float value)
+		{
+			if (value < 0f) return 0f;
+			if (value > 1f) return 1f;
+			return value;
+		}
+
+		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+
+		public static int NextPowerOfTwo(int value)
+		{
+			uint v = (uint)value - 1;
+			v |= v >> 16; v |= v >> 8; v |= v >> 4; v |= v >> 2; v |= v >> 1;
+			return (int)(v + 1);
+		}
+	}
+}
