@@ -1,13 +1,6 @@
 using UnityEngine;
 using System.Linq;
 
-public enum CoreCameraType
-{
-	AROUND_CENTER_LIMITED,
-	AROUND_CENTER_FREE,
-	NO_CENTER_FREE
-}
-
 [System.Serializable]
 public class CameraData
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class StringSupplier
 {
+	public const string empty = "";
 	/// <summary>
 	/// Checks if a and b are both the same. taking null into account.
 	/// </summary>

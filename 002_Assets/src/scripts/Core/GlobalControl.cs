@@ -58,7 +58,7 @@ public class GlobalControl : EventDispatcher
 		
 		Language.LoadLanguages();
 		
-		LanguageContents lc = Language.actualCoreLanguage.GetTerm("core_system").contents[0];
+		LanguageTermContent lc = Language.actualCoreLanguage.GetTerm("core_system").contents[0];
 		lc.paragraphs[0].needsEditing = true;
 		
 		if(StartOptions.currentOptions != null)

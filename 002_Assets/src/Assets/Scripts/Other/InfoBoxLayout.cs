@@ -388,7 +388,7 @@ public class InfoBoxLayout : MonoBehaviour {
 		}
 
 		if (Event.current.type == EventType.Repaint && comboBoxInfo == currentlyOpenComboBox) {
-			comboBoxInfo.rect = GUISupplier.GetLastRectWithScreenCoordinates();
+			comboBoxInfo.rect = RectSupplier.GetAbsoluteLastRect();
 		}
 
 		if (currentlyOpenComboBox == comboBoxInfo)
@@ -956,7 +956,7 @@ public class InfoBoxLayout : MonoBehaviour {
 			GUILayout.EndVertical();
 
 			if (Event.current.type == EventType.Repaint) {
-				currentlyOpenComboBox.contentRect = GUISupplier.GetLastRectWithScreenCoordinates();
+				currentlyOpenComboBox.contentRect = RectSupplier.GetAbsoluteLastRect();
 			}
 
 			if (guiChanged) {

@@ -272,7 +272,7 @@ public class InfoBox : GUITextObject
 		base.Awake();
 	}
 	
-	public virtual void SetOptions( int layerIndex, bool activateFading, bool setGlobalPause )
+	public virtual void SetOptions( int layerIndex, bool activateFading = true, bool setGlobalPause = true )
 	{
 		SetOptions( layerIndex, activateFading, setGlobalPause, false, false, false, false, false, true, false );
 	}
@@ -343,7 +343,7 @@ public class InfoBox : GUITextObject
 		titeledBoxInfo.AddIcon( maximizeIcon );
 	}
 	
-	public void SetScrollable( bool scrollable, bool border )
+	public void SetScrollable( bool scrollable, bool border = false )
 	{
 		titeledBoxInfo.contentScrollable = scrollable;
 		titeledBoxInfo.drawScrollableContentBorder = border;
@@ -752,4 +752,8 @@ public class InfoBox : GUITextObject
 	{
 		PlayerPrefsX.SetRect( GetType() + uniqueName, standardBounds );
 	}
+}
+
+namespace DialogueSystemLocalized
+{
 }

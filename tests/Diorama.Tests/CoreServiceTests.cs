@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class CoreServiceTests
+{
+	[Fact]
+	public void EventBusDispatchesToListenersAndRemovesDuringADispatchAfterIt()
+	{
+		Engine.Fresh();
+		EventDispatcher.ClearListeners();
+		EventDispatcher.ClearListeners();
+		List<string> calls = new List<string>();
+		System.Action<CoreEvent> once = null;
+		once = e => { calls.Add("once " + e.eventType); EventDispatcher.RemoveEventListener("playPause", once); };
+		EventDispatcher.AddEventListener("playPause", once);
+		EventDispatcher.AddEventListener("playPause", e => calls.Add("always"));
+		EventDispatcher.AddEventListener("restartScene", e => calls.Add("restart"));
+
+		EventDispatcher.DispatchEvent("playPause");
+		EventDispatcher.DispatchEvent("playPause");
+
+		Assert.Equal(new[] { "once playPause", "always", "always" }, calls);
+	}
+
+	[Fact]
+	public void SettingsSurviveARestart()
+	{
+		Engine.Fresh();
+		Settings.Init();
+		Assert.Equal(0.5f, Settings.sound_volume);
+		Settings.sound_volume = 0.2f;
+		Settings.layout_textSize = 1.5f;
+		Settings.newsNotification_lastNewsDateSeen = "2015-03-02";
+		Settings.SaveSettings();
+
+		Engine.Restart();
+		Settings.sound_volume = 0f;
+		Settings.Init();
+
+		Assert.Equal(0.2f, Settings.sound_volume);
+		Assert.Equal(1.5f, Settings.layout_textSize);
+		Assert.Equal("2015-03-02", Settings.newsNotification_lastNewsDateSeen);
+	}
+
+	[Fact]
+	public void SoftenedPointCacheTimeEasesInAndOut()
+	{
+		Engine.Fresh();
+		GlobalControl.isPaused = false;
+		PointCacheAnimationTime time = new PointCacheAnimationTime(2f, 3f, true);
+		Assert.Equal(2f, time.GetTime());
+
+		time.Update(15f);
+		Assert.Equal(0.125f, time.GetPercent(), 4);
+
+		for (int i = 0; i < 10; i++) time.Update(15f);
+		Assert.Equal(3f, time.GetTime());
+	}
+}
