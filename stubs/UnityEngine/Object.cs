@@ -443,7 +443,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(All | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+					if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
 					f.SetValue(dst, Remap(f.GetValue(src), map));
 				}

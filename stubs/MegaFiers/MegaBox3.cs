@@ -1,0 +1,4 @@
+// Stands in for the MegaFiers mesh-modifier package (Asset Store): the bounding box type of MegaModContext.bbox.
+public class MegaBox3
+{
+}
