@@ -227,7 +227,8 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		internal bool playing;
-		public AnimationClip clip { get; set; }
+		AnimationClip _clip;
+		public AnimationClip clip { get { return _clip; } set { _clip = value; if (value != null) { AnimationState s = this[value.name]; } } }
 		public bool playAutomatically { get; set; } = true;
 
 		public AnimationState this[string name]

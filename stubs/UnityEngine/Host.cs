@@ -11,7 +11,7 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
-		internal static bool buildingAsset;
+		internal static bool buildingAsset, loadingScene;
 		static string levelToLoad;
 
 		// Builds the named scene's GameObjects; set by the host. Called by Application.LoadLevel (at the end of the frame) and LoadScene.
@@ -77,14 +77,17 @@ namespace UnityEngine
 			return Path.Combine(Environment.CurrentDirectory, relative);
 		}
 
-		// Destroys the current scene at once and builds the named one.
+		// Destroys the current scene at once and builds the named one; as in Unity, Awake runs once all its objects exist.
 		public static void LoadScene(string name)
 		{
 			foreach (GameObject go in objects.ToArray()) go.DestroyNow();
 			behaviours.RemoveAll(b => b.destroyed);
 			coroutines.Clear();
 			Application.loadedLevelName = name;
-			if (sceneBuilder != null) sceneBuilder(name);
+			loadingScene = true;
+			try { if (sceneBuilder != null) sceneBuilder(name); }
+			finally { loadingScene = false; }
+			foreach (GameObject go in objects.ToArray()) go.AwakeAll();
 		}
 
 		internal static void RequestLevel(string name) { levelToLoad = name; }

@@ -117,7 +117,7 @@ namespace UnityEngine
 
 		internal void AwakeAll()
 		{
-			if (!activeInHierarchy || isAsset) return;
+			if (!activeInHierarchy || isAsset || Host.loadingScene) return;
 			foreach (Component c in components.ToArray())
 				c.AwakeOnce();
 			foreach (Transform child in transform.children.ToArray())
@@ -136,7 +136,7 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			Component c = AddComponentInternal(componentType);
-			if (activeInHierarchy && !isAsset) c.AwakeOnce();
+			if (activeInHierarchy && !isAsset && !Host.loadingScene) c.AwakeOnce();
 			return c;
 		}
 

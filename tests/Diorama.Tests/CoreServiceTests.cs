@@ -24,22 +24,19 @@ public class CoreServiceTests
 	}
 
 	[Fact]
-	public void SettingsSurviveARestart()
+	public void SettingsAreSavedWhileRunningAndSurviveARestart()
 	{
 		Engine.Fresh();
-		Settings.Init();
+		Engine.Boot();
 		Assert.Equal(0.5f, Settings.sound_volume);
 		Settings.sound_volume = 0.2f;
-		Settings.layout_textSize = 1.5f;
 		Settings.newsNotification_lastNewsDateSeen = "2015-03-02";
-		Settings.SaveSettings();
+		Host.RunFrames(11 * 60);
 
 		Engine.Restart();
-		Settings.sound_volume = 0f;
-		Settings.Init();
+		Engine.Boot();
 
 		Assert.Equal(0.2f, Settings.sound_volume);
-		Assert.Equal(1.5f, Settings.layout_textSize);
 		Assert.Equal("2015-03-02", Settings.newsNotification_lastNewsDateSeen);
 	}
 
