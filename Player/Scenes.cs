@@ -12,6 +12,10 @@ public static partial class Scenes
 		switch (name)
 		{
 			case DioramaInfo.SCENE_GROWTH: Growth(); break;
+			case DioramaInfo.SCENE_ANGIOGINESIS: Angiogenesis(); break;
+			case DioramaInfo.SCENE_METASTASIS: Metastasis(); break;
+			case DioramaInfo.SCENE_APOPTOSIS: Apoptosis(); break;
+			case Tutorial.sceneName: TutorialScene(); break;
 		}
 	}
 
