@@ -97,7 +97,7 @@ namespace UnityEngine
 			for (int i = 0; i < count && !quit; i++) Frame();
 		}
 
-		// One frame: Start, FixedUpdate, Update, LateUpdate, coroutines, OnGUI, end-of-frame coroutines, destroys, level load.
+		// One frame: Start, FixedUpdate, Update, LateUpdate, coroutines, destroys, OnGUI, end-of-frame coroutines, destroys, level load.
 		public static void Frame()
 		{
 			Input.BeginFrame();
@@ -107,11 +107,10 @@ namespace UnityEngine
 			Each("Update");
 			Each("LateUpdate");
 			Resume(false);
+			DestroyPending();
 			GUI.Frame(behaviours);
 			Resume(true);
-			foreach (Object o in pendingDestroy.ToArray()) DestroyImmediate(o);
-			pendingDestroy.Clear();
-			behaviours.RemoveAll(b => b.destroyed);
+			DestroyPending();
 			if (levelToLoad != null)
 			{
 				string name = levelToLoad;
@@ -122,7 +121,13 @@ namespace UnityEngine
 			frameCount++;
 		}
 
-		static void DestroyImmediate(Object o) { Object.DestroyImmediate(o); }
+		// As in Unity, what is destroyed during the updates is gone before the GUI is drawn; what OnGUI destroys, at the frame's end.
+		static void DestroyPending()
+		{
+			foreach (Object o in pendingDestroy.ToArray()) Object.DestroyImmediate(o);
+			pendingDestroy.Clear();
+			behaviours.RemoveAll(b => b.destroyed);
+		}
 
 		static void Each(string message)
 		{

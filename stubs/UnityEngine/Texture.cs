@@ -13,13 +13,16 @@ namespace UnityEngine
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		internal Color[] pixels = new Color[0];
+		Color[] _pixels;
+
+		// allocated when first used: most render targets are never read
+		internal Color[] pixels { get { return _pixels ?? (_pixels = new Color[width * height]); } }
 
 		internal void Resize(int w, int h)
 		{
 			width = w;
 			height = h;
-			pixels = new Color[w * h];
+			_pixels = null;
 		}
 	}
 

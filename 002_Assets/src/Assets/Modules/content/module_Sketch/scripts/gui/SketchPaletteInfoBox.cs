@@ -155,21 +155,21 @@ public class SketchPaletteInfoBox: InfoBox
         GUILayout.Space(spacing);        
 
         if(GUILayout.Button("",mySkin.GetStyle("PainterUndo"), GUILayout.Width(buttonSize), GUILayout.Height(buttonSize))) {
-			DrawingControl.UndoLastStep();
+			CamScript.UndoLastStep();
 
         	SetPaintMode(true);
         }
         GUILayout.Space(spacing);
         
         if(GUILayout.Button("",mySkin.GetStyle("PainterRedo"), GUILayout.Width(buttonSize), GUILayout.Height(buttonSize))) {
-			DrawingControl.RedoLastStep();
+			CamScript.RedoLastStep();
 			
 			SetPaintMode(true);
 		}
 		GUILayout.Space(spacing);
 		
         if(GUILayout.Button("",mySkin.GetStyle("PainterDelete"), GUILayout.Width(buttonSize), GUILayout.Height(buttonSize))) {
-			DrawingControl.ClearActualDrawing();
+			CamScript.ClearActualFloodFillTexture();
 			
 			SetPaintMode(true);
 		}

@@ -1,0 +1,61 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class SketchTests
+{
+	static int UndoSteps()
+	{
+		return (int)typeof(CamScript).GetField("undoSteps", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+	}
+
+	[Fact]
+	public void SketchPaletteSetsTheDrawingStateUndoesThroughCamScriptAndClosesTheModule()
+	{
+		string dir = Engine.Fresh();
+		System.Environment.SetEnvironmentVariable("UNITY_WEB_ROOT", dir);
+		Engine.Restart();
+		PlayerPrefsX.SetBool("dontShowWelcomeScreenV2", true);
+		Engine.Boot();
+		Assert.Contains(CoreModules.moduleInfos, m => m.name == SketchControl.moduleName);
+		GameObject module = SketchPaletteInfoBox.instance.sketchGO;
+		Assert.NotNull(module.GetComponent<SketchControl>());
+
+		Host.Press("PainterMarker");
+		Assert.Equal(4f * Layout.userFontSizeMultiplicator, DrawingOptions.size);
+		Assert.True(DrawingOptions.isBrush);
+		Assert.False(PenController.noDrawing);
+		Host.Press("PainterColorBlue");
+		Assert.Equal(new Color(0f, 0.6196078431372549f, 0.8823529411764706f, 0.5f), GUIControl.pickedColor);
+		Host.Press("PainterRubber");
+		Assert.Equal(5f, DrawingOptions.size);
+		Assert.False(DrawingOptions.isBrush);
+
+		CamScript.PrepareLineDraw();
+		CamScript.PrepareLineDraw();
+		Host.Press("PainterUndo");
+		Host.Press("PainterUndo");
+		Assert.Equal(2, UndoSteps());
+		Host.Press("PainterRedo");
+		Assert.Equal(1, UndoSteps());
+		Host.Press("PainterDelete");
+
+		Host.Press("PainterCamera");
+		Assert.True(PenController.noDrawing);
+
+		Rect palette = Host.Controls[Host.Controls.Count - 1].rect.Value;
+		foreach (GUIRecord r in Host.Controls) if (r.text == "Sketch") palette = r.rect.Value;
+		Host.SetMousePosition(palette.center.x, Screen.height - palette.center.y);
+		Host.SetMouseButton(0, true);
+		Host.Frame();
+		Host.SetMouseButton(0, false);
+		Host.Press("PainterPen");
+		Assert.Equal(1.3f, DrawingOptions.size);
+		Host.Press("close");
+		Host.RunFrames(60);
+		Assert.False(module);
+		Assert.Null(SketchPaletteInfoBox.instance);
+		Assert.True(PenController.noDrawing);
+		Assert.DoesNotContain(Host.Controls, r => r.style == "PainterPen");
+	}
+}
