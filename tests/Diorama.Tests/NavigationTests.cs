@@ -6,10 +6,19 @@ using Xunit;
 // Navigation (navigator, keys, scene selection, thumbnails, control buttons) and the main info box, driven as a user does.
 public class NavigationTests
 {
-	// Boots (over the current settings folder) and closes the welcome, update and news dialogs as a user would.
+	// Closes the sketch palette that the sketch module opens in every scene, as a user who wants to navigate does.
+	static void CloseSketch()
+	{
+		if (SketchPaletteInfoBox.instance == null) return;
+		Host.Press("close");
+		Host.RunFrames(40);
+	}
+
+	// Boots (over the current settings folder) and closes the sketch palette, the welcome, update and news dialogs as a user would.
 	static void Open()
 	{
 		Engine.Boot();
+		CloseSketch();
 		for (int i = 0; i < 6 && InfoBox.highestUsedLayer > 0; i++)
 		{
 			if (!Host.Press("Close")) Host.Press("Ignore");
@@ -23,6 +32,7 @@ public class NavigationTests
 		Host.RunFrames(2);
 		for (int i = 0; i < 600 && Application.loadedLevelName == SceneManager.loadingSceneName; i++) Host.Frame();
 		Host.RunFrames(30);
+		CloseSketch();
 	}
 
 	static void Mouse(float x, float y, bool down)
