@@ -218,7 +218,7 @@ public class CameraMovement
                 }
                 else
                 {
-                    CameraControl.instance.SetBlend(blendColor, ((position - (duration - blendDuration)) / (duration - blendDuration)));
+                    CameraControl.instance.SetBlend(blendColor, ((position - (duration - blendDuration)) / blendDuration));
                 }
             }
 
