@@ -80,6 +80,22 @@ public static class Engine
 		Host.RunFrames(30);
 	}
 
+	// Closes what a start shows over the scene, as a user does first: the sketch palette (opened by the sketch module
+	// in every scene), then the welcome screen, the update notice and the news.
+	public static void CloseDialogs()
+	{
+		if (SketchPaletteInfoBox.instance != null)
+		{
+			Host.Press("close");
+			Host.RunFrames(40);
+		}
+		for (int i = 0; i < 6 && InfoBox.highestUsedLayer > 0; i++)
+		{
+			if (!Host.Press("Close")) Host.Press("Ignore");
+			Host.RunFrames(40);
+		}
+	}
+
 	public static bool Shows(string text)
 	{
 		foreach (GUIRecord r in Host.Controls) if (r.text == text) return true;

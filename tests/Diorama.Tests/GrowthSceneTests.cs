@@ -7,18 +7,13 @@ using Xunit;
 // The growth scene as the Player builds it, driven through the user's mouse, keys and micronutrient slider.
 public class GrowthSceneTests
 {
-	// A first start into the growth scene; the welcome screen, the update notice and the news are closed.
+	// A first start into the growth scene; the sketch palette, the welcome screen, the update notice and the news are closed.
 	static GrowthSceneControl Start(Action<string> sceneExtra = null)
 	{
 		Engine.Fresh();
 		if (sceneExtra != null) Host.sceneBuilder = name => { Scenes.Build(name); sceneExtra(name); };
 		Engine.Boot();
-		Host.Press("Close");
-		Host.RunFrames(60);
-		Host.Press("Ignore");
-		Host.RunFrames(60);
-		Host.Press("Close");
-		Host.RunFrames(30);
+		Engine.CloseDialogs();
 		return (GrowthSceneControl)SceneController.instance;
 	}
 

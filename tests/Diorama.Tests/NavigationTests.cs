@@ -6,24 +6,11 @@ using Xunit;
 // Navigation (navigator, keys, scene selection, thumbnails, control buttons) and the main info box, driven as a user does.
 public class NavigationTests
 {
-	// Closes the sketch palette that the sketch module opens in every scene, as a user who wants to navigate does.
-	static void CloseSketch()
-	{
-		if (SketchPaletteInfoBox.instance == null) return;
-		Host.Press("close");
-		Host.RunFrames(40);
-	}
-
 	// Boots (over the current settings folder) and closes the sketch palette, the welcome, update and news dialogs as a user would.
 	static void Open()
 	{
 		Engine.Boot();
-		CloseSketch();
-		for (int i = 0; i < 6 && InfoBox.highestUsedLayer > 0; i++)
-		{
-			if (!Host.Press("Close")) Host.Press("Ignore");
-			Host.RunFrames(40);
-		}
+		Engine.CloseDialogs();
 	}
 
 	// Waits for a requested scene: the loading scene, then the scene itself.
@@ -32,7 +19,7 @@ public class NavigationTests
 		Host.RunFrames(2);
 		for (int i = 0; i < 600 && Application.loadedLevelName == SceneManager.loadingSceneName; i++) Host.Frame();
 		Host.RunFrames(30);
-		CloseSketch();
+		Engine.CloseDialogs();
 	}
 
 	static void Mouse(float x, float y, bool down)
