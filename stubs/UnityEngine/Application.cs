@@ -6,14 +6,14 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXPlayer, WindowsPlayer, IPhonePlayer, Android }
+	public enum RuntimePlatform { OSXPlayer, WindowsPlayer, IPhonePlayer, Android, OSXEditor, WindowsEditor }
 
 	public sealed class Application
 	{
 		public static RuntimePlatform platform { get; internal set; }
-		public static bool isEditor { get { return false; } }
+		public static bool isEditor { get { return platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor; } }
 		public static bool isWebPlayer { get { return false; } }
-		public static string dataPath { get { return Host.dataPath; } }
+		public static string dataPath { get { Directory.CreateDirectory(Host.dataPath); return Host.dataPath; } }
 		public static string loadedLevelName { get; internal set; }
 
 		public static void LoadLevel(string name) { Host.RequestLevel(name); }
