@@ -26,7 +26,7 @@ public class NewsNotification : InfoBox
         if (NewsNotification.news != null && NewsNotification.news.Length > 0)
         {
             this.dontShowAtStartUp = Settings.newsNotification_lastNewsDateSeen == NewsNotification.news[0].date;
-            this.actualNews = NewsNotification.news[0];
+            this.actualNews = NewsNotification.news[NewsNotification.currentNewsIndex];
             this.areThereAnyNews = true;
         }
     }
