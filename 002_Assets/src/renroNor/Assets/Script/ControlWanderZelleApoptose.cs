@@ -321,7 +321,7 @@ public class ControlWanderZelleApoptose : MonoBehaviour {
 			doPause = ValueBuffer.doPause;
 			EmmiterGameObject.SendMessage ("setPause", doPause);
 			EmmiterRegulatedGameObject.SendMessage ("setPause", doPause);
-			EmmiterRegulatedGameObject.SendMessage ("makePause", doPause);
+			EmmiterRegulatedGameObject.SendMessage ("MakePause", doPause);
 			EmmiterNurtientGameObject.SendMessage ("setPause", doPause);
 			ToKapillareEmitter.SendMessage ("setPause", doPause);
 			ToKapillareEmitter.SendMessage ("LysinSetPause", doPause);
@@ -499,7 +499,7 @@ public class ControlWanderZelleApoptose : MonoBehaviour {
 				
 			}
 			val = ((100 - slider) * 0.01f) ;
-			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans", 20.0f * val);
+			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans", Mathf.RoundToInt(20.0f * val));
 			
 			setAnimTime(0.0f,cells,true);
 			setAnimTimeZellteiler(zellteilungTime1,true);
@@ -512,7 +512,7 @@ public class ControlWanderZelleApoptose : MonoBehaviour {
 			
 		case SMSTATE.OPEN_HOLE:
 			val = ((100 - slider) * 0.01f) ;
-			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans", 20.0f * val);
+			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans", Mathf.RoundToInt(20.0f * val));
 			capsulationGradeMainHole -= (0.5f * deltaTime) ;
 			capsulationGradeMainHole = Mathf.Clamp(capsulationGradeMainHole, 0.0f,1.0f);
 			UpdateMainHole(capsulationGradeMainHole) ;
@@ -576,7 +576,7 @@ public class ControlWanderZelleApoptose : MonoBehaviour {
 				animTime = Stay1_Time ;
 			}
 			val = ((100 - slider) * 0.01f) ;
-			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans",6.0f * val);
+			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans",Mathf.RoundToInt(6.0f * val));
 			setAnimTime(animTime,cells,true);
 			setAnimTimeZellteiler(zellteilungTime1,true);
 			
@@ -598,7 +598,7 @@ public class ControlWanderZelleApoptose : MonoBehaviour {
 				setAnimTimeZellteiler(zellteilungTime1,false);
 				
 				val = ((100 - slider) * 0.01f) ;
-				EmmiterGameObject.SendMessage("SetNumSimultanousPacmans",10.0f * val);
+				EmmiterGameObject.SendMessage("SetNumSimultanousPacmans",Mathf.RoundToInt(10.0f * val));
 				EmmiterGameObject.SendMessage("SetSpawnAngle", 179.9f);
 				EmmiterGameObject.SendMessage("SetCollisionInvertedRange", 1.05f);
 				
@@ -676,7 +676,7 @@ public class ControlWanderZelleApoptose : MonoBehaviour {
 			}
 			
 			
-			ToKapillareEmitter.SendMessage("SetNumSimultanousSpawnsLysin", maxSpawnLysin * microNutrient) ;
+			ToKapillareEmitter.SendMessage("SetNumSimultanousSpawnsLysin", Mathf.RoundToInt(maxSpawnLysin * microNutrient)) ;
 			
 			
 			if (intermezzoAlreadyShown)
@@ -899,7 +899,7 @@ public class ControlWanderZelleApoptose : MonoBehaviour {
 				SpawnPacmans(false);
 			}
 			val = ((100 - slider) * 0.01f) ;
-			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans",20.0f * val);
+			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans",Mathf.RoundToInt(20.0f * val));
 	
 
 			if (capsulationGradeMainCollagen < minCapsulationGradeMainCollagen + 0.01f	 &&  capsulationSpeedMain < -0.01f)			// 07.07
@@ -977,10 +977,10 @@ public class ControlWanderZelleApoptose : MonoBehaviour {
 		
 		microNutrient    =(slider * 0.01f) ;
 		
-		EmmiterNurtientGameObject.SendMessage("SetNumSimultanousSpawnsMicronutrient", maxSpawnMicronutrient * buffer.buffer / 100f);
+		EmmiterNurtientGameObject.SendMessage("SetNumSimultanousSpawnsMicronutrient", Mathf.RoundToInt(maxSpawnMicronutrient * buffer.buffer / 100f));
 		EmmiterRegulatedGameObject.SendMessage("EnablePacmansOnSurfaceControl", true);
-		EmmiterRegulatedGameObject.SendMessage("SetOnSurfaceControlAmount",(death)? 0f : Mathf.Lerp(pacmanSpawnActive,pacmanSpawnPassive,buffer.buffer / 100f) * pacmanSpawnMultiplier);
-		EmmiterRegulatedGameObject.SendMessage("SetNumSimultanousSpawnsLysin", maxSpawnLysin * buffer.buffer / 100f);
+		EmmiterRegulatedGameObject.SendMessage("SetOnSurfaceControlAmount",Mathf.RoundToInt((death)? 0f : Mathf.Lerp(pacmanSpawnActive,pacmanSpawnPassive,buffer.buffer / 100f) * pacmanSpawnMultiplier));
+		EmmiterRegulatedGameObject.SendMessage("SetNumSimultanousSpawnsLysin", Mathf.RoundToInt(maxSpawnLysin * buffer.buffer / 100f));
 	
 	}
 	
