@@ -228,6 +228,7 @@ public class ApoptoseControll : MonoBehaviour {
 
 		
 
+		microNutrient = microNutrientIVar.GetFloat()/100f; 
 		if(pauseIVar.GetBoolean()) 
 		{
 			if(!oldPause)
@@ -254,7 +255,6 @@ public class ApoptoseControll : MonoBehaviour {
 
 
 
-		microNutrient = microNutrientIVar.GetFloat()/100f; 
 
 
 		delayedMicroNutrient += ( microNutrientStore[(microNutrientStoreIndex + 1) % microNutrientStoreLength ] - delayedMicroNutrient)* Mathf.Min(Time.deltaTime,1.0f) * 1.0f; 
