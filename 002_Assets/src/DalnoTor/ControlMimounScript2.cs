@@ -232,9 +232,9 @@ public class ControlMimounScript : MonoBehaviour {
 				ne.doPause=false;
 				
 				//berechne wie lange pausiert wurde
-				dif1 = Time.time - pause1;
-				dif2 = Time.time - pause2;
-				dif3 = Time.time - pause3;
+				dif1 += Time.time - pause1;
+				dif2 += Time.time - pause2;
+				dif3 += Time.time - pause3;
 				
 				//der timer soll weiterlaufen
 				isMoving1=true;
