@@ -10,16 +10,13 @@ public class AngiogenesisSceneTests
 	{
 		Engine.Fresh();
 		Engine.Boot();
-		foreach (string button in new[] { "Close", "Ignore", "Close" })
-		{
-			for (int i = 0; i < 300 && !Host.Press(button); i++) Host.Frame();
-			Host.RunFrames(30);
-		}
+		Engine.CloseDialogs();
 		Host.SetKey(KeyCode.RightArrow, true);
 		Host.Frame();
 		Host.SetKey(KeyCode.RightArrow, false);
 		for (int i = 0; i < 600 && Application.loadedLevelName != DioramaInfo.SCENE_ANGIOGINESIS; i++) Host.Frame();
 		Host.RunFrames(2);
+		Engine.CloseSketch();
 		return (AngioSceneControl)SceneController.instance;
 	}
 

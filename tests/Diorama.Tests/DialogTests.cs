@@ -21,15 +21,11 @@ public class DialogTests
 		return web;
 	}
 
-	// Boots and closes the start dialogs (welcome screen, update notice, news) as a user does.
+	// Boots and closes the start dialogs (sketch palette, welcome screen, update notice, news) as a user does.
 	static void BootToScene()
 	{
 		Engine.Boot();
-		foreach (string button in new[] { "Close", "Ignore", "Close" })
-		{
-			Host.Press(button);
-			Host.RunFrames(30);
-		}
+		Engine.CloseDialogs();
 	}
 
 	// A mouse click on the GUI control with that style (down for a frame, then up for a frame).
@@ -93,6 +89,7 @@ public class DialogTests
 	{
 		Engine.Fresh();
 		Engine.Boot();
+		Engine.CloseSketch();
 		Assert.True(Engine.Shows("Welcome"));
 		int text = Layout.global_style_text.fontSize;
 		Host.SetSlider(0, Layout.userFontSizeMultiplicatorMax);
@@ -105,6 +102,7 @@ public class DialogTests
 
 		Engine.Restart();
 		Engine.Boot();
+		Engine.CloseSketch();
 		Assert.False(Engine.Shows("Welcome"));
 		Assert.True(Engine.Shows("Update available"));
 	}
@@ -132,6 +130,7 @@ public class DialogTests
 	{
 		Engine.Fresh();
 		Engine.Boot();
+		Engine.CloseSketch();
 		PressAll("Close", "Ignore");
 		Host.RunFrames(30);
 		Assert.True(Engine.Shows("Version 2.4 is available"));
@@ -151,6 +150,7 @@ public class DialogTests
 	{
 		Engine.Fresh();
 		Engine.Boot();
+		Engine.CloseSketch();
 		PressAll("Close");
 		Host.RunFrames(30);
 		Assert.True(Engine.Shows("New version: 2.4"));
@@ -161,6 +161,7 @@ public class DialogTests
 
 		Engine.Restart();
 		Engine.Boot();
+		Engine.CloseSketch();
 		PressAll("Close");
 		Host.RunFrames(30);
 		PressAll("Ignore");
@@ -319,6 +320,7 @@ public class DialogTests
 			if (versions == null) File.Delete(file);
 			else File.WriteAllText(file, File.ReadAllText(file).Replace("\"2.4\"", "\"" + versions + "\""));
 			Engine.Boot();
+			Engine.CloseSketch();
 			PressAll("Close");
 			Host.RunFrames(30);
 			Assert.Equal(versions == "2.10", Engine.Shows("Update available"));
@@ -351,6 +353,7 @@ public class DialogTests
 	{
 		Engine.Fresh();
 		Engine.Boot();
+		Engine.CloseSketch();
 		PressAll("Close", "Ignore");
 		Host.RunFrames(30);
 		PressAll("Older", "close");

@@ -84,16 +84,20 @@ public static class Engine
 	// in every scene), then the welcome screen, the update notice and the news.
 	public static void CloseDialogs()
 	{
-		if (SketchPaletteInfoBox.instance != null)
-		{
-			Host.Press("close");
-			Host.RunFrames(40);
-		}
+		CloseSketch();
 		for (int i = 0; i < 6 && InfoBox.highestUsedLayer > 0; i++)
 		{
 			if (!Host.Press("Close")) Host.Press("Ignore");
 			Host.RunFrames(40);
 		}
+	}
+
+	// Closes the sketch palette: in paint mode it lies over the other dialogs.
+	public static void CloseSketch()
+	{
+		if (SketchPaletteInfoBox.instance == null) return;
+		Host.Press("close");
+		Host.RunFrames(40);
 	}
 
 	public static bool Shows(string text)

@@ -183,14 +183,15 @@ public class NavigationTests
 		Click(Drawn("markerNone"));
 		Assert.Equal(MarkerDisplayType.ALL, Marker.displayMarkers);
 
+		Host.sceneBuilder = name => Scenes.Build(name == DioramaInfo.SCENE_ANGIOGINESIS ? "a scene without a controller" : name);
 		Key(KeyCode.RightArrow);
 		Settle();
-		GameObject widgets = GameObject.Find("CancerWidgetManager");
+		GameObject core = GameObject.Find("GlobalControl");
 		Click(Drawn("restart"));
 		Settle();
 		Assert.Equal(DioramaInfo.SCENE_ANGIOGINESIS, Application.loadedLevelName);
-		Assert.True(widgets == null);
-		Assert.NotNull(GameObject.Find("CancerWidgetManager"));
+		Assert.True(core == null);
+		Assert.NotNull(GameObject.Find("GlobalControl"));
 		Assert.Empty(Host.errors);
 	}
 
