@@ -115,10 +115,9 @@ public class LysinEmitter : MonoBehaviour
 		numParticles++;
 	}
 
-	//SetPacman calls it with an int, ControlWanderZelle(Apoptose) send a float (maxSpawnLysin * supply)
-	public void SetNumSimultanousSpawnsLysin(float num)
+	public void SetNumSimultanousSpawnsLysin(int num)
 	{
-		numSimultanousSpawns = Mathf.RoundToInt(num);
+		numSimultanousSpawns = num;
 	}
 
 	public void SetDoSpawnLysin(bool _doSpawn)

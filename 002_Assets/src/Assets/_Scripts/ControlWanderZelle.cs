@@ -676,7 +676,7 @@ public class ControlWanderZelle : EventDispatcher {
 		
 			val = (100f - delayedMicroNutrient) * 0.01f;
 			
-			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans", pacmanAmountFactor * val);
+			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans", Mathf.RoundToInt(pacmanAmountFactor * val));
 			
 			setAnimTimeWanderzelle (0 ,	cells,	true);
 			setAnimTimeZellteiler(zellteilungTime1, true);
@@ -691,7 +691,7 @@ public class ControlWanderZelle : EventDispatcher {
 		case SMSTATE.OPEN_HOLE:
 
 			val = (100f - delayedMicroNutrient) * 0.01f;
-			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans", pacmanAmountFactor * val);
+			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans", Mathf.RoundToInt(pacmanAmountFactor * val));
 			
 			capsulationGradeMainHole -= 0.5f * deltaTime;
 			capsulationGradeMainHole = Mathf.Clamp( capsulationGradeMainHole , 0, 1 );
@@ -817,7 +817,7 @@ public class ControlWanderZelle : EventDispatcher {
 			capsulationGradeTuch = Mathf.Clamp( capsulationGradeTuch, 0, 1);
 			UpdateTuch1Hole(capsulationGradeTuch);
 			
-			ToKapillareEmitter.SendMessage("SetNumSimultanousSpawnsLysin", maxSpawnLysin * microNutrient);
+			ToKapillareEmitter.SendMessage("SetNumSimultanousSpawnsLysin", Mathf.RoundToInt(maxSpawnLysin * microNutrient));
 			
 			if((trueTime-sm.startActionTime) > 1f)
 			{
@@ -1239,7 +1239,7 @@ public class ControlWanderZelle : EventDispatcher {
 			val = ((50 - delayedMicroNutrient) * 0.01f);
 			val = Mathf.Clamp01(val);
 		
-			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans", 20 * val);
+			EmmiterGameObject.SendMessage("SetNumSimultanousPacmans", Mathf.RoundToInt(20 * val));
 			
 			if(delayedMicroNutrient < sliderDecidePercentVal)
 			{
@@ -1404,7 +1404,7 @@ public class ControlWanderZelle : EventDispatcher {
 			numPacmansMultiplierBySlider = 1f-(0.9f*percent5070);
 			
 		}
-		else if(microNutrient >= 85f)
+		else if(delayedMicroNutrient >= 85f)
 		{
 			numPacmansMultiplierBySlider = 0;
 		}
@@ -1412,7 +1412,7 @@ public class ControlWanderZelle : EventDispatcher {
 		if(!appoptosisActive)
 		{	
 			ToKapillareEmitter.SendMessage("EnablePacmansOnSurfaceControl", true);
-			ToKapillareEmitter.SendMessage("SetOnSurfaceControlAmount", numPacmansMultiplierBySlider * 50f);
+			ToKapillareEmitter.SendMessage("SetOnSurfaceControlAmount", Mathf.RoundToInt(numPacmansMultiplierBySlider * 50f));
 		}
 	}
 	
