@@ -257,7 +257,7 @@ public class MetastaseSceneControl : SceneController
 
         // reverse animation
         actualCappilaryPointCacheAnimationTimes[0].actualTime = actualCappilaryPointCacheAnimationTimes[0].endTime;
-        actualCappilaryPointCacheAnimationTimes[1].actualTime = actualCappilaryPointCacheAnimationTimes[0].endTime;
+        actualCappilaryPointCacheAnimationTimes[1].actualTime = actualCappilaryPointCacheAnimationTimes[1].endTime;
         Cappilary.SetCappilariesPointCacheTime(cappilary1, actualCappilaryPointCacheAnimationTimes[0].actualTime);
         Cappilary.SetCappilariesPointCacheTime(cappilary2, actualCappilaryPointCacheAnimationTimes[1].actualTime);
         cappilary1CenterAnimationState.time = actualCappilaryPointCacheAnimationTimes[0].actualTime;
