@@ -5,8 +5,8 @@ using Xunit;
 
 public class MetastasisSceneTests
 {
-	// Boots the program, moves to the scene as the navigator does, plays it (the first start's welcome screen paused the
-	// program) and switches the micronutrient slider on.
+	// Boots the program, moves to the scene as the navigator does, closes the sketch palette, plays it (the first start's
+	// welcome screen paused the program) and switches the micronutrient slider on.
 	static T Load<T>(string scene) where T : MetastaseSceneControl
 	{
 		Engine.Fresh();
@@ -14,6 +14,7 @@ public class MetastasisSceneTests
 		SceneManager.LoadNewScene(scene);
 		for (int i = 0; i < 600 && Application.loadedLevelName != scene; i++) Host.Frame();
 		Host.RunFrames(30);
+		Engine.CloseSketch();
 		Click("play");
 		Click("switcherBackground");
 		return (T)SceneController.instance;
