@@ -2,7 +2,52 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+	// The tutorial's sample scenes: what TutorialSceneAnimation stages (logo, figure, heart, molecule, trails, fractal cube, particles) and its markers.
 	static void TutorialScene()
 	{
+		TutorialSceneAnimation a = Add<TutorialSceneAnimation>("TutorialSceneAnimation", null);
+		a.logoEffect = Obj("Logo", null, typeof(MeshFilter), typeof(MeshRenderer), typeof(LogoEffect)).GetComponent<LogoEffect>();
+		a.logoEffect.mat1 = new Material();
+		a.logoEffect.mat2 = new Material();
+		a.coreSphere = Obj("CoreSphere", null, typeof(MeshRenderer));
+		a.figureHead = Obj("FigureHead", null, typeof(MeshRenderer));
+		a.figureBody = Obj("FigureBody", null, typeof(MeshRenderer));
+		a.figureHeart = Obj("FigureHeart", null, typeof(MeshRenderer));
+		a.figureOpaque = new Material();
+		a.figureTransparent = new Material();
+		a.transparentX = Obj("TransparentX", null, typeof(MeshRenderer));
+		a.coreSphereNormal2 = new Material();
+		a.coreSphereDetail2 = new Material();
+		a.coreSphereMoreDetail2 = new Material();
+		a.xDetail1 = new Material();
+		a.xDetail2 = new Material();
+		a.xMoreDetail2 = new Material();
+
+		HelpTrails trails = Add<HelpTrails>("HelpTrails", null);
+		trails.trailObject = Asset("HelpTrail");
+		GameObject trail = Asset("Trail", typeof(TrailRenderer));
+		trail.transform.parent = trails.trailObject.transform;
+		trails.trailObject.AddComponent<HelpTrail>().trail = trail.transform;
+		a.trails = trails.gameObject;
+
+		VitamineBuilder molecule = Add<VitamineBuilder>("Molecule", null);
+		molecule.atom = Asset("Atom", typeof(MeshFilter), typeof(MeshRenderer), typeof(Rigidbody));
+		molecule.atom.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new Vector3[1] };
+		molecule.joint = Asset("Joint", typeof(LineRenderer));
+		molecule.doubleJoint = Asset("DoubleJoint", typeof(LineRenderer));
+		molecule.materials = new[] { new Material(), new Material(), new Material() };
+		a.molecule = molecule.gameObject;
+		a.moleculeParticles = Obj("MoleculeParticles", null, typeof(ParticleEmitter), typeof(TutorialVitamineParticleEmitter));
+		a.particleSystemFlakes = Obj("ParticleSystemFlakes", null, typeof(ParticleSystem));
+		a.particleSystemMolecules = Obj("ParticleSystemMolecules", null, typeof(ParticleSystem));
+		Obj("FractalCube", null, typeof(FractalCube));
+
+		a.marker_logo = Add<Marker>("MarkerLogo", null);
+		a.marker_body = Add<Marker>("MarkerBody", null);
+		a.marker_heart = Add<Marker>("MarkerHeart", null);
+		a.marker_molecules = Add<Marker>("MarkerMolecules", null);
+		a.marker_carbon = Add<VertexControlledMarker>("MarkerCarbon", null);
+		a.marker_hydrogen = Add<VertexControlledMarker>("MarkerHydrogen", null);
+		a.marker_oxygen = Add<VertexControlledMarker>("MarkerOxygen", null);
 	}
 }

@@ -209,7 +209,7 @@ namespace UnityEngine
 
 	public class MeshFilter : Component
 	{
-		Mesh _mesh;
+		[SerializeField] Mesh _mesh;
 		public Mesh sharedMesh { get { return _mesh; } set { _mesh = value; } }
 		public Mesh mesh { get { return _mesh ?? (_mesh = new Mesh()); } set { _mesh = value; } }
 	}

@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class TutorialTests
+{
+	static void Click(Rect r)
+	{
+		Host.SetMousePosition(r.center.x, Screen.height - r.center.y);
+		Host.SetMouseButton(0, true);
+		Host.Frame();
+		Host.SetMouseButton(0, false);
+		Host.Frame();
+	}
+
+	static void Key(KeyCode key)
+	{
+		Host.SetKey(key, true);
+		Host.Frame();
+		Host.SetKey(key, false);
+	}
+
+	// A tutorial switcher: the button drawn after its label.
+	static Rect Switcher(string label)
+	{
+		IList<GUIRecord> c = Host.Controls;
+		for (int i = 0; i < c.Count - 1; i++)
+			if (c[i].text == label && c[i].style == "description") return c[i + 1].rect.Value;
+		throw new KeyNotFoundException(label);
+	}
+
+	static void Enter(string how)
+	{
+		Assert.True(Host.Press(how));
+		for (int i = 0; i < 300 && Application.loadedLevelName != Tutorial.sceneName; i++) Host.Frame();
+		Host.RunFrames(250);
+		Assert.False(Tutorial.instance.intro);
+	}
+
+	// Plays a demo to its end; returns what the simulated input changed on the way (camera, slider, sub-scene, info box).
+	static HashSet<string> Demo(string label)
+	{
+		Click(Switcher(label));
+		HashSet<string> seen = new HashSet<string>();
+		for (int i = 0; i < 900 && Tutorial.instance.animationState != Tutorial.AnimationStates.NONE; i++)
+		{
+			Host.Frame();
+			Transform cam = CameraControl.instance.transform;
+			seen.Add(cam.position + " " + cam.rotation + " " + Tutorial.instance.slider.sliderValue + " " + Tutorial.actualTutorialScene + " " + MainInfoBox.instance.languageTerm.name);
+		}
+		Assert.Equal(Tutorial.AnimationStates.NONE, Tutorial.instance.animationState);
+		return seen;
+	}
+
+	[Fact]
+	public void TutorialFliesInPlaysEachDemoMovesBetweenSubScenesAndExitsToTheSceneItCameFrom()
+	{
+		Engine.Fresh();
+		FractalCube.maxDepth = 1; // the stand-in's frames are slow with the 23437 cubes of depth 6
+		Engine.Boot();
+		Enter("Get started");
+		Host.Press("Ignore");
+		Host.RunFrames(10);
+		Assert.True(Host.Press("Close"));
+		Host.RunFrames(30);
+
+		foreach (string demo in new[] { "Information", "Rotate", "Move", "Zoom", "Tilt", "Interaction", "Change scene", "Change level" })
+			Assert.True(Demo(demo).Count > 1, demo);
+		foreach (string text in new[] { "Options", "Control" })
+		{
+			Click(Switcher(text));
+			Host.RunFrames(30);
+			Assert.Contains(Host.Controls, r => r.style == "headline" && r.text == text);
+		}
+
+		Host.TypeString("+");
+		Host.RunFrames(2);
+		Key(KeyCode.RightArrow);
+		Host.TypeString("+");
+		Host.RunFrames(30);
+		Assert.Contains(Host.Controls, r => r.style == "headline" && r.text == "Sample scene B, level 3");
+		Assert.True(Host.IsActive(TutorialSceneAnimation.instance.molecule));
+		Host.TypeString("+");
+		Host.RunFrames(2);
+		Assert.True(Engine.Shows(SystemTerm._no_deeper_level));
+
+		Click(Switcher("Exit tutorial"));
+		for (int i = 0; i < 300 && Application.loadedLevelName != DioramaInfo.SCENE_GROWTH; i++) Host.Frame();
+		Assert.Equal(DioramaInfo.SCENE_GROWTH, SceneManager.actualScene);
+
+		Host.RunFrames(30);
+		Key(KeyCode.RightArrow);
+		for (int i = 0; i < 300 && Application.loadedLevelName != DioramaInfo.SCENE_ANGIOGINESIS; i++) Host.Frame();
+		Host.RunFrames(30);
+		Host.Press("options");
+		Host.Frame();
+		Enter("Tutorial");
+		Click(Switcher("Exit tutorial"));
+		for (int i = 0; i < 300 && Application.loadedLevelName != DioramaInfo.SCENE_ANGIOGINESIS; i++) Host.Frame();
+		Assert.Equal(DioramaInfo.SCENE_ANGIOGINESIS, Application.loadedLevelName);
+		Assert.Empty(Host.errors);
+	}
+}
