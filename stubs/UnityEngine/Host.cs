@@ -101,8 +101,9 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Input.BeginFrame();
-			foreach (MonoBehaviour b in behaviours.ToArray())
-				if (!b.started && b.isActiveAndEnabled) { b.started = true; Messages.Call(b, "Start"); }
+			// as in Unity, a script added during another's Start starts in the same frame, before the Updates
+			for (int i = 0; i < behaviours.Count; i++)
+				if (!behaviours[i].started && behaviours[i].isActiveAndEnabled) { behaviours[i].started = true; Messages.Call(behaviours[i], "Start"); }
 			Each("FixedUpdate");
 			Each("Update");
 			Each("LateUpdate");
