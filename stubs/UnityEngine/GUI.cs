@@ -179,23 +179,24 @@ namespace UnityEngine
 			pressFound = false;
 			bool shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
 			bool control = Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl);
+			bool alt = Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt);
 			if (Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1) || Input.GetMouseButtonDown(2))
-				Pass(EventType.MouseDown, behaviours, shift, control);
+				Pass(EventType.MouseDown, behaviours, shift, control, alt);
 			textFieldIndex = layoutSliderIndex = 0;
-			Pass(EventType.Repaint, behaviours, shift, control);
+			Pass(EventType.Repaint, behaviours, shift, control, alt);
 			lastFrame = new List<GUIRecord>(records);
 			press = null;
 			typing.Clear();
 			sliding.Clear();
 		}
 
-		static void Pass(EventType type, List<MonoBehaviour> behaviours, bool shift, bool control)
+		static void Pass(EventType type, List<MonoBehaviour> behaviours, bool shift, bool control, bool alt)
 		{
 			answering = type == EventType.Repaint;
 			foreach (MonoBehaviour b in behaviours.ToArray())
 			{
 				if (!b.started || !b.isActiveAndEnabled || Messages.NoArgs(b.GetType(), "OnGUI") == null) continue;
-				Event.current = new Event { type = type, shift = shift, control = control };
+				Event.current = new Event { type = type, shift = shift, control = control, alt = alt };
 				color = Color.white;
 				enabled = true;
 				_skin = null;

@@ -7,7 +7,7 @@ namespace UnityEngine
 	{
 		None, A, B, D, E, G, Q, S, U, W,
 		UpArrow, DownArrow, RightArrow, LeftArrow, Escape,
-		RightShift, LeftShift, RightControl, LeftControl
+		RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
