@@ -12,7 +12,7 @@ public static partial class Scenes
 		a.coreSphere = Obj("CoreSphere", null, typeof(MeshRenderer));
 		a.figureHead = Obj("FigureHead", null, typeof(MeshRenderer));
 		a.figureBody = Obj("FigureBody", null, typeof(MeshRenderer));
-		a.figureHeart = Obj("FigureHeart", null, typeof(MeshRenderer));
+		a.figureHeart = Obj("FigureHeart", null);
 		a.figureOpaque = new Material();
 		a.figureTransparent = new Material();
 		a.transparentX = Obj("TransparentX", null, typeof(MeshRenderer));
