@@ -29,23 +29,13 @@ public class TutorialTests
 		throw new KeyNotFoundException(label);
 	}
 
-	// Closes the dialogs a start shows (welcome, update, news) as a user would.
-	static void CloseDialogs()
-	{
-		for (int i = 0; i < 6 && InfoBox.highestUsedLayer > 0; i++)
-		{
-			if (!Host.Press("Close")) Host.Press("Ignore");
-			Host.RunFrames(40);
-		}
-	}
-
 	static void Enter(string how)
 	{
 		Assert.True(Host.Press(how));
 		for (int i = 0; i < 300 && Application.loadedLevelName != Tutorial.sceneName; i++) Host.Frame();
 		Host.RunFrames(250);
 		Assert.False(Tutorial.instance.intro);
-		CloseDialogs();
+		Engine.CloseDialogs();
 	}
 
 	// Plays a demo to its end; returns what the simulated input changed on the way (camera, slider, sub-scene, info box).
@@ -69,6 +59,7 @@ public class TutorialTests
 		Engine.Fresh();
 		FractalCube.maxDepth = 1; // the stand-in's frames are slow with the 23437 cubes of depth 6
 		Engine.Boot();
+		Engine.CloseSketch();
 		Enter("Get started");
 
 		foreach (string demo in new[] { "Information", "Rotate", "Move", "Zoom", "Tilt", "Interaction", "Change scene", "Change level" })
@@ -96,11 +87,11 @@ public class TutorialTests
 		Assert.Equal(DioramaInfo.SCENE_GROWTH, SceneManager.actualScene);
 
 		Host.RunFrames(30);
-		CloseDialogs();
+		Engine.CloseDialogs();
 		Key(KeyCode.RightArrow);
 		for (int i = 0; i < 300 && Application.loadedLevelName != DioramaInfo.SCENE_ANGIOGINESIS; i++) Host.Frame();
 		Host.RunFrames(30);
-		CloseDialogs();
+		Engine.CloseDialogs();
 		Assert.True(Host.Press("options"));
 		Host.Frame();
 		Enter("Tutorial");
