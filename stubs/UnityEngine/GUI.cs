@@ -195,7 +195,8 @@ namespace UnityEngine
 			answering = type == EventType.Repaint;
 			foreach (MonoBehaviour b in behaviours.ToArray())
 			{
-				if (!b.started || !b.isActiveAndEnabled || Messages.NoArgs(b.GetType(), "OnGUI") == null) continue;
+				Action onGUI = b.Handler("OnGUI");
+				if (onGUI == null || !b.started || !b.isActiveAndEnabled) continue;
 				Event.current = new Event { type = type, shift = shift, control = control, alt = alt };
 				color = Color.white;
 				enabled = true;
@@ -204,7 +205,8 @@ namespace UnityEngine
 				offset = translation = Vector2.zero;
 				scale = Vector2.one;
 				owner = b.GetType().Name;
-				Messages.Call(b, "OnGUI");
+				try { onGUI(); }
+				catch (Exception e) { Debug.LogException(e); }
 			}
 			answering = false;
 			Event.current = new Event { type = EventType.Repaint };

@@ -133,7 +133,12 @@ namespace UnityEngine
 		static void Each(string message)
 		{
 			foreach (MonoBehaviour b in behaviours.ToArray())
-				if (b.started && b.isActiveAndEnabled) Messages.Call(b, message);
+			{
+				Action handler = b.Handler(message);
+				if (handler == null || !b.started || !b.isActiveAndEnabled) continue;
+				try { handler(); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
 		}
 
 		static void Resume(bool endOfFrame)

@@ -301,6 +301,19 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool started;
+		Dictionary<string, Action> handlers;
+
+		// The behaviour's own message method as a delegate (null when it has none), looked up once.
+		internal Action Handler(string message)
+		{
+			if (handlers == null) handlers = new Dictionary<string, Action>();
+			if (!handlers.TryGetValue(message, out Action handler))
+			{
+				MethodInfo m = Messages.NoArgs(GetType(), message);
+				handlers[message] = handler = m == null || m.ReturnType != typeof(void) ? null : (Action)Delegate.CreateDelegate(typeof(Action), this, m);
+			}
+			return handler;
+		}
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
