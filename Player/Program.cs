@@ -10,7 +10,7 @@
 //   type [#N] TEXT        type TEXT into the first (or N-th) text field of the next frame
 //   slider N VALUE        set the N-th layout slider of the next frame
 //   key NAME [N]          hold a key (KeyCode name) for N frames (default 1), then release it
-//   text STRING           STRING is typed (Input.inputString) during the next frame
+//   text STRING           STRING (spaces kept) is typed (Input.inputString) during the next frame
 //   screen                print the controls drawn in the last frame
 //   log                   print what Debug.Log wrote since the last "log"
 //   quit                  end
@@ -32,10 +32,11 @@ public static class Program
 		string line;
 		while (!Host.quit && (line = script.ReadLine()) != null)
 		{
+			string raw = line.TrimStart();
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("//")) continue;
 			Console.WriteLine("> " + line);
-			try { Run(line); }
+			try { Run(line, raw); }
 			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
 			{
 				Console.WriteLine("? " + e.Message);
@@ -49,7 +50,7 @@ public static class Program
 
 	static void MouseAt(float x, float y) { Host.SetMousePosition(x, UnityEngine.Screen.height - y); }
 
-	static void Run(string line)
+	static void Run(string line, string raw)
 	{
 		string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		string rest = line.Substring(w[0].Length).Trim();
@@ -119,7 +120,7 @@ public static class Program
 				Host.Frame();
 				break;
 			case "text":
-				Host.TypeString(rest);
+				Host.TypeString(raw.Length > 5 ? raw.Substring(5) : string.Empty);
 				Host.Frame();
 				break;
 			case "screen":
