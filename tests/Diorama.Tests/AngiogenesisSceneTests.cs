@@ -28,22 +28,13 @@ public class AngiogenesisSceneTests
 
 	static void MouseAt(Vector2 p) { Host.SetMousePosition(p.x, Screen.height - p.y); }
 
-	static void Click(Rect r)
-	{
-		MouseAt(r.center);
-		Host.SetMouseButton(0, true);
-		Host.Frame();
-		Host.SetMouseButton(0, false);
-		Host.Frame();
-	}
-
 	// Cellular medicine on (the switcher), then the slider's thumb dragged to the supply wanted.
 	static void Supply(float percent)
 	{
 		if (!MicroNutrientSlider.instance.show)
 		{
 			foreach (GUIRecord r in Host.Controls)
-				if (r.owner == "MicroNutrientSwitcher" && r.kind == "RepeatButton" && r.rect.HasValue) { Click(r.rect.Value); break; }
+				if (r.owner == "MicroNutrientSwitcher" && r.kind == "RepeatButton" && r.rect.HasValue) { Engine.Click(r.rect.Value); break; }
 			Host.RunFrames(60);
 		}
 		Rect thumb = Control("sliderThumb"), track = Control("micronutrientSliderBackground");
@@ -98,7 +89,7 @@ public class AngiogenesisSceneTests
 		Assert.Equal(0, GameObject.Find("BillboardsNaehrstoffe").GetComponent<ParticleBillboards>().NumBillboardsRendered);
 
 		Host.Release();
-		Click(Control("restart"));
+		Engine.Click(Control("restart"));
 		Host.RunFrames(60);
 		Assert.Equal(AngioSceneControl.STATES.PRE_DELAY, scene.state);
 		Assert.True(GameObject.Find("fix_cell_1").renderer.enabled);
@@ -165,7 +156,7 @@ public class AngiogenesisSceneTests
 		Assert.True(Vegf("VEGF_1_1").doSpawn);
 		Assert.False(scene.bioMarker.close);
 
-		Click(Control("pause"));
+		Engine.Click(Control("pause"));
 		capillary = PointCache("kapillare1_part_1");
 		cells = PointCache("trans1_cell_1");
 		Host.RunFrames(120);

@@ -31,12 +31,7 @@ public class DialogTests
 	// A mouse click on the GUI control with that style (down for a frame, then up for a frame).
 	static void Click(string style)
 	{
-		Rect r = Host.Controls.First(c => c.style == style && c.rect.HasValue).rect.Value;
-		Host.SetMousePosition(r.x + r.width / 2, Screen.height - (r.y + r.height / 2));
-		Host.SetMouseButton(0, true);
-		Host.Frame();
-		Host.SetMouseButton(0, false);
-		Host.Frame();
+		Engine.Click(Host.Controls.First(c => c.style == style && c.rect.HasValue).rect.Value);
 	}
 
 	static void PressAll(params string[] buttons)
@@ -50,13 +45,7 @@ public class DialogTests
 
 	static void Keys(params KeyCode[] keys)
 	{
-		foreach (KeyCode key in keys)
-		{
-			Host.SetKey(key, true);
-			Host.Frame();
-			Host.SetKey(key, false);
-			Host.Frame();
-		}
+		foreach (KeyCode key in keys) Engine.Key(key);
 	}
 
 	[Fact]

@@ -100,6 +100,25 @@ public static class Engine
 		Host.RunFrames(40);
 	}
 
+	// A mouse click at the centre of a GUI rect (GUI pixels, y from the top): down for a frame, then up for a frame.
+	public static void Click(Rect r)
+	{
+		Host.SetMousePosition(r.center.x, Screen.height - r.center.y);
+		Host.SetMouseButton(0, true);
+		Host.Frame();
+		Host.SetMouseButton(0, false);
+		Host.Frame();
+	}
+
+	// A key held for a frame, then released for a frame.
+	public static void Key(KeyCode key)
+	{
+		Host.SetKey(key, true);
+		Host.Frame();
+		Host.SetKey(key, false);
+		Host.Frame();
+	}
+
 	public static bool Shows(string text)
 	{
 		foreach (GUIRecord r in Host.Controls) if (r.text == text) return true;

@@ -58,16 +58,7 @@ public class MetastasisSceneTests
 
 	static void Click(string style)
 	{
-		Click(Host.Controls.First(r => r.style == style).rect.Value);
-	}
-
-	static void Click(Rect r)
-	{
-		Host.SetMousePosition(r.center.x, Screen.height - r.center.y);
-		Host.SetMouseButton(0, true);
-		Host.Frame();
-		Host.SetMouseButton(0, false);
-		Host.Frame();
+		Engine.Click(Host.Controls.First(r => r.style == style).rect.Value);
 	}
 
 	[Fact]
@@ -105,8 +96,8 @@ public class MetastasisSceneTests
 		Assert.True(Host.Press("Collagenases up close"));
 		Host.RunFrames(10);
 		Rect camera = Host.Controls.First(r => r.text == "icon_marker_camera").rect.Value;
-		Click(camera);
-		Click(camera);
+		Engine.Click(camera);
+		Engine.Click(camera);
 		RunUntil("RUN_INTERMEZZO");
 
 		Assert.True(intermezzoActive.GetBoolean());

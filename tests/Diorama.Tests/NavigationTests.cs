@@ -29,23 +29,9 @@ public class NavigationTests
 		Host.Frame();
 	}
 
-	static void Click(Rect r)
-	{
-		Mouse(r.center.x, r.center.y, true);
-		Mouse(r.center.x, r.center.y, false);
-	}
-
 	static Rect Drawn(string style) { return Host.Controls.First(r => r.style == style && r.rect.HasValue).rect.Value; }
 
 	static List<GUIRecord> Of(string owner, string kind) { return Host.Controls.Where(r => r.owner == owner && r.kind == kind).ToList(); }
-
-	static void Key(KeyCode key)
-	{
-		Host.SetKey(key, true);
-		Host.Frame();
-		Host.SetKey(key, false);
-		Host.Frame();
-	}
 
 	static SceneTermLink Link(string scene) { return new SceneTermLink(scene, scene); }
 
@@ -75,7 +61,7 @@ public class NavigationTests
 	{
 		Engine.Fresh();
 		Open();
-		Click(Of("Navigator", "Button").Single().rect.Value);
+		Engine.Click(Of("Navigator", "Button").Single().rect.Value);
 		Host.RunFrames(70);
 		Settle();
 		Assert.Equal(DioramaInfo.SCENE_ANGIOGINESIS, Application.loadedLevelName);
@@ -87,11 +73,11 @@ public class NavigationTests
 		Settle();
 		Assert.Equal(DioramaInfo.SCENE_METASTASIS, Application.loadedLevelName);
 
-		Click(Drawn("options"));
+		Engine.Click(Drawn("options"));
 		Host.RunFrames(2);
 		Assert.Contains(Host.Controls, r => r.style == "headline" && r.text == "Options");
 		Rect right = Of("Navigator", "Button").Last().rect.Value;
-		Click(new Rect(right.x - 100, right.y, 0, right.height));
+		Engine.Click(new Rect(right.x - 100, right.y, 0, right.height));
 		Host.RunFrames(2);
 		Assert.Contains(Host.Controls, r => r.owner == "MainInfoBox" && r.style == "headline" && r.text == "Metastasis");
 	}
@@ -101,11 +87,11 @@ public class NavigationTests
 	{
 		Engine.Fresh();
 		Open();
-		Key(KeyCode.RightArrow);
+		Engine.Key(KeyCode.RightArrow);
 		Settle();
 		Assert.Equal(DioramaInfo.SCENE_ANGIOGINESIS, Application.loadedLevelName);
 
-		Key(KeyCode.UpArrow);
+		Engine.Key(KeyCode.UpArrow);
 		Assert.True(Engine.Shows("There is no higher level."));
 		Host.TypeString("+");
 		Host.Frame();
@@ -114,7 +100,7 @@ public class NavigationTests
 		Assert.DoesNotContain(Host.Controls, r => r.owner == "BlendingTextMessage");
 		Assert.Equal(DioramaInfo.SCENE_ANGIOGINESIS, Application.loadedLevelName);
 
-		Key(KeyCode.Escape);
+		Engine.Key(KeyCode.Escape);
 		Assert.NotNull(GlobalControl.instance.GetComponent<MessageBoxQuit>());
 	}
 
@@ -123,11 +109,11 @@ public class NavigationTests
 	{
 		Engine.Fresh();
 		Open();
-		Click(Drawn("sceneSelection"));
+		Engine.Click(Drawn("sceneSelection"));
 		Host.RunFrames(30);
 
 		Assert.Equal(new[] { "Tumour growth", "Angiogenesis", "Metastasis", "Apoptosis" }, Of("SceneSelection", "Label").Where(r => r.style == "headline").Select(r => r.text));
-		Click(Of("SceneSelection", "Button")[2].rect.Value);
+		Engine.Click(Of("SceneSelection", "Button")[2].rect.Value);
 		Settle();
 
 		Assert.Equal(DioramaInfo.SCENE_METASTASIS, Application.loadedLevelName);
@@ -139,14 +125,14 @@ public class NavigationTests
 	{
 		Engine.Fresh();
 		Open();
-		Key(KeyCode.RightArrow);
+		Engine.Key(KeyCode.RightArrow);
 		Settle();
 		byte[] png = System.Convert.FromBase64String(PlayerPrefs.GetString("thumbnailData_" + DioramaInfo.SCENE_ANGIOGINESIS));
 		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
 
 		Engine.Restart();
 		Open();
-		Click(Drawn("sceneSelection"));
+		Engine.Click(Drawn("sceneSelection"));
 		Host.RunFrames(30);
 
 		Assert.Equal(new[] { "", "", "iconNoThumb", "iconNoThumb" }, Of("SceneSelection", "Texture").Select(r => r.text).Where(t => t != "shade"));
@@ -162,13 +148,13 @@ public class NavigationTests
 		GrowthSceneControl growth = Host.FindAny("_SceneController").GetComponent<GrowthSceneControl>();
 		Assert.Equal(GrowthSceneControl.STATES.ZELL_WACHSTUM, growth.state);
 
-		Click(Drawn("restart"));
+		Engine.Click(Drawn("restart"));
 		Assert.Equal(GrowthSceneControl.GROWTH_STATES.RESET, growth.growthState);
 		Assert.NotEqual(GrowthSceneControl.STATES.ZELL_WACHSTUM, growth.state);
 
-		Click(Drawn("pause"));
+		Engine.Click(Drawn("pause"));
 		Assert.True(GlobalControl.isPaused);
-		Click(Drawn("play"));
+		Engine.Click(Drawn("play"));
 		Assert.False(GlobalControl.isPaused);
 
 		Rect fast = Drawn("fastForward");
@@ -178,16 +164,16 @@ public class NavigationTests
 		Mouse(fast.center.x, fast.center.y, false);
 		Assert.Equal(1f, Time.timeScale);
 
-		Click(Drawn("markerAll"));
+		Engine.Click(Drawn("markerAll"));
 		Assert.Equal(MarkerDisplayType.NONE, Marker.displayMarkers);
-		Click(Drawn("markerNone"));
+		Engine.Click(Drawn("markerNone"));
 		Assert.Equal(MarkerDisplayType.ALL, Marker.displayMarkers);
 
 		Host.sceneBuilder = name => Scenes.Build(name == DioramaInfo.SCENE_ANGIOGINESIS ? "a scene without a controller" : name);
-		Key(KeyCode.RightArrow);
+		Engine.Key(KeyCode.RightArrow);
 		Settle();
 		GameObject core = GameObject.Find("GlobalControl");
-		Click(Drawn("restart"));
+		Engine.Click(Drawn("restart"));
 		Settle();
 		Assert.Equal(DioramaInfo.SCENE_ANGIOGINESIS, Application.loadedLevelName);
 		Assert.True(core == null);
@@ -221,18 +207,18 @@ public class NavigationTests
 		Assert.Equal(GrowthSceneControl.STATES.RESET, growth.state);
 
 		float top = Drawn("background").y;
-		Click(Drawn("minimizeActive"));
+		Engine.Click(Drawn("minimizeActive"));
 		Host.RunFrames(30);
 		Assert.True(MainInfoBox.instance.minimize);
 		Assert.True(Drawn("background").y > top);
-		Click(Drawn("minimize"));
+		Engine.Click(Drawn("minimize"));
 		Host.RunFrames(30);
 
-		Click(Drawn("maximizeActive"));
+		Engine.Click(Drawn("maximizeActive"));
 		Host.RunFrames(30);
 		Assert.True(GlobalControl.isPaused);
 		Assert.Equal(new Rect(0, 0, Screen.width, Screen.height + 4), Drawn("background"));
-		Click(Drawn("maximize"));
+		Engine.Click(Drawn("maximize"));
 		Host.RunFrames(30);
 		Assert.False(GlobalControl.isPaused);
 		Assert.Equal(top, Drawn("background").y);
@@ -249,17 +235,17 @@ public class NavigationTests
 		Assert.True(SceneManager.zoomInPossible);
 		Assert.False(SceneManager.zoomOutPossible);
 
-		Key(KeyCode.DownArrow);
+		Engine.Key(KeyCode.DownArrow);
 		Settle();
 		Assert.Equal(DioramaInfo.SCENE_METASTASIS, Application.loadedLevelName);
 		Assert.True(SceneManager.zoomOutPossible);
-		Key(KeyCode.RightArrow);
+		Engine.Key(KeyCode.RightArrow);
 		Settle();
 		Assert.Equal(DioramaInfo.SCENE_APOPTOSIS, Application.loadedLevelName);
-		Key(KeyCode.RightArrow);
+		Engine.Key(KeyCode.RightArrow);
 		Settle();
 		Assert.Equal(DioramaInfo.SCENE_METASTASIS, Application.loadedLevelName);
-		Key(KeyCode.UpArrow);
+		Engine.Key(KeyCode.UpArrow);
 		Settle();
 		Assert.Equal(DioramaInfo.SCENE_GROWTH, Application.loadedLevelName);
 		Assert.Empty(Host.errors);
@@ -281,7 +267,7 @@ public class NavigationTests
 		Assert.Equal(0f, Navigator.instance.mainPos);
 		Assert.Equal(DioramaInfo.SCENE_GROWTH, Application.loadedLevelName);
 
-		Key(KeyCode.LeftArrow);
+		Engine.Key(KeyCode.LeftArrow);
 		Settle();
 		Assert.True(Of("Navigator", "Button").Single().rect.Value.x < 100);
 	}
@@ -297,8 +283,8 @@ public class NavigationTests
 		Assert.Contains("this is a external startScene (not in scene sctructure)", Host.log);
 		Assert.Null(GlobalControl.instance.GetComponent<Navigator>());
 		Assert.Null(GlobalControl.instance.GetComponent<MainInfoBox>());
-		Key(KeyCode.LeftArrow);
-		Key(KeyCode.UpArrow);
+		Engine.Key(KeyCode.LeftArrow);
+		Engine.Key(KeyCode.UpArrow);
 		Host.RunFrames(2);
 		Assert.Equal(DioramaInfo.SCENE_SOMATIC_CELL, Application.loadedLevelName);
 		Assert.DoesNotContain(Host.Controls, r => r.owner == "BlendingTextMessage");

@@ -4,22 +4,6 @@ using Xunit;
 
 public class TutorialTests
 {
-	static void Click(Rect r)
-	{
-		Host.SetMousePosition(r.center.x, Screen.height - r.center.y);
-		Host.SetMouseButton(0, true);
-		Host.Frame();
-		Host.SetMouseButton(0, false);
-		Host.Frame();
-	}
-
-	static void Key(KeyCode key)
-	{
-		Host.SetKey(key, true);
-		Host.Frame();
-		Host.SetKey(key, false);
-	}
-
 	// A tutorial switcher: the button drawn after its label.
 	static Rect Switcher(string label)
 	{
@@ -41,7 +25,7 @@ public class TutorialTests
 	// Plays a demo to its end; returns what the simulated input changed on the way (camera, slider, sub-scene, info box).
 	static HashSet<string> Demo(string label)
 	{
-		Click(Switcher(label));
+		Engine.Click(Switcher(label));
 		HashSet<string> seen = new HashSet<string>();
 		for (int i = 0; i < 900 && Tutorial.instance.animationState != Tutorial.AnimationStates.NONE; i++)
 		{
@@ -66,14 +50,14 @@ public class TutorialTests
 			Assert.True(Demo(demo).Count > 1, demo);
 		foreach (string text in new[] { "Options", "Control" })
 		{
-			Click(Switcher(text));
+			Engine.Click(Switcher(text));
 			Host.RunFrames(30);
 			Assert.Contains(Host.Controls, r => r.style == "headline" && r.text == text);
 		}
 
 		Host.TypeString("+");
 		Host.RunFrames(2);
-		Key(KeyCode.RightArrow);
+		Engine.Key(KeyCode.RightArrow);
 		Host.TypeString("+");
 		Host.RunFrames(30);
 		Assert.Contains(Host.Controls, r => r.style == "headline" && r.text == "Sample scene B, level 3");
@@ -82,20 +66,20 @@ public class TutorialTests
 		Host.RunFrames(2);
 		Assert.True(Engine.Shows(SystemTerm._no_deeper_level));
 
-		Click(Switcher("Exit tutorial"));
+		Engine.Click(Switcher("Exit tutorial"));
 		for (int i = 0; i < 300 && Application.loadedLevelName != DioramaInfo.SCENE_GROWTH; i++) Host.Frame();
 		Assert.Equal(DioramaInfo.SCENE_GROWTH, SceneManager.actualScene);
 
 		Host.RunFrames(30);
 		Engine.CloseDialogs();
-		Key(KeyCode.RightArrow);
+		Engine.Key(KeyCode.RightArrow);
 		for (int i = 0; i < 300 && Application.loadedLevelName != DioramaInfo.SCENE_ANGIOGINESIS; i++) Host.Frame();
 		Host.RunFrames(30);
 		Engine.CloseDialogs();
 		Assert.True(Host.Press("options"));
 		Host.Frame();
 		Enter("Tutorial");
-		Click(Switcher("Exit tutorial"));
+		Engine.Click(Switcher("Exit tutorial"));
 		for (int i = 0; i < 300 && Application.loadedLevelName != DioramaInfo.SCENE_ANGIOGINESIS; i++) Host.Frame();
 		Assert.Equal(DioramaInfo.SCENE_ANGIOGINESIS, Application.loadedLevelName);
 		Assert.Empty(Host.errors);
