@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	// The tutorial's sample scenes: what TutorialSceneAnimation stages (logo, figure, heart, molecule, trails, fractal cube, particles) and its markers.
+	// The tutorial's sample scenes: what TutorialSceneAnimation stages (logo, figure, heart, molecule, trails, fractal cube, particles), its markers and its camera setting.
 	static void TutorialScene()
 	{
 		TutorialSceneAnimation a = Add<TutorialSceneAnimation>("TutorialSceneAnimation", null);
@@ -41,6 +41,7 @@ public static partial class Scenes
 		a.particleSystemFlakes = Obj("ParticleSystemFlakes", null, typeof(ParticleSystem));
 		a.particleSystemMolecules = Obj("ParticleSystemMolecules", null, typeof(ParticleSystem));
 		Obj("FractalCube", null, typeof(FractalCube));
+		Add<CameraSetter>("CameraSetter", null).cameraType = CoreCameraType.AROUND_CENTER_FREE;
 
 		a.marker_logo = Add<Marker>("MarkerLogo", null);
 		a.marker_body = Add<Marker>("MarkerBody", null);
