@@ -155,6 +155,7 @@ public class Tutorial : MonoBehaviour
 	public void Reset()
 	{
 		detail = 0;
+		scene = 0;
 		
 		_actualTutorialScene = SCENE_NAME_NORMAL_1;
 	}
@@ -633,7 +634,7 @@ public class Tutorial : MonoBehaviour
 		{
 			AnimationStart(switcherChangeScene);
 			
-			if(_actualTutorialScene == SCENE_NAME_NORMAL_1 || _actualTutorialScene == SCENE_NAME_DETAIL_1)
+			if(scene == 0)
 				animationState = AnimationStates.CHANGE_SCENE_A;
 			else
 				animationState = AnimationStates.CHANGE_SCENE_B;
