@@ -43,12 +43,12 @@ public static partial class Scenes
 		Obj("FractalCube", null, typeof(FractalCube));
 		Add<CameraSetter>("CameraSetter", null).cameraType = CoreCameraType.AROUND_CENTER_FREE;
 
-		a.marker_logo = Add<Marker>("MarkerLogo", null);
-		a.marker_body = Add<Marker>("MarkerBody", null);
-		a.marker_heart = Add<Marker>("MarkerHeart", null);
-		a.marker_molecules = Add<Marker>("MarkerMolecules", null);
-		a.marker_carbon = Add<VertexControlledMarker>("MarkerCarbon", null);
-		a.marker_hydrogen = Add<VertexControlledMarker>("MarkerHydrogen", null);
-		a.marker_oxygen = Add<VertexControlledMarker>("MarkerOxygen", null);
+		a.marker_logo = Labelled<Marker>("MarkerLogo", "core_tutorial_logo");
+		a.marker_body = Labelled<Marker>("MarkerBody", "core_tutorial_body");
+		a.marker_heart = Labelled<Marker>("MarkerHeart", "core_tutorial_heart");
+		a.marker_molecules = Labelled<Marker>("MarkerMolecules", "core_tutorial_molecules");
+		a.marker_carbon = Labelled<VertexControlledMarker>("MarkerCarbon", "core_tutorial_carbon");
+		a.marker_hydrogen = Labelled<VertexControlledMarker>("MarkerHydrogen", "core_tutorial_hydrogen");
+		a.marker_oxygen = Labelled<VertexControlledMarker>("MarkerOxygen", "core_tutorial_oxygen");
 	}
 }
