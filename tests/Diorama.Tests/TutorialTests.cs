@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -22,16 +23,15 @@ public class TutorialTests
 		Engine.CloseDialogs();
 	}
 
-	// Plays a demo to its end; returns what the simulated input changed on the way (camera, slider, sub-scene, info box).
-	static HashSet<string> Demo(string label)
+	// Plays a demo to its end; returns what the probe saw on the way.
+	static HashSet<object> Demo(string label, Func<object> probe)
 	{
 		Engine.Click(Switcher(label));
-		HashSet<string> seen = new HashSet<string>();
+		HashSet<object> seen = new HashSet<object>();
 		for (int i = 0; i < 900 && Tutorial.instance.animationState != Tutorial.AnimationStates.NONE; i++)
 		{
 			Host.Frame();
-			Transform cam = CameraControl.instance.transform;
-			seen.Add(cam.position + " " + cam.rotation + " " + Tutorial.instance.slider.sliderValue + " " + Tutorial.actualTutorialScene + " " + MainInfoBox.instance.languageTerm.name);
+			seen.Add(probe());
 		}
 		Assert.Equal(Tutorial.AnimationStates.NONE, Tutorial.instance.animationState);
 		return seen;
@@ -46,8 +46,17 @@ public class TutorialTests
 		Engine.CloseSketch();
 		Enter("Get started");
 
-		foreach (string demo in new[] { "Information", "Rotate", "Move", "Zoom", "Tilt", "Interaction", "Change scene", "Change level" })
-			Assert.True(Demo(demo).Count > 1, demo);
+		Transform cam = CameraControl.instance.transform;
+		Assert.Contains("Body", Demo("Information", () => MainInfoBox.instance.languageTerm.title));
+		Assert.True(Demo("Rotate", () => cam.rotation).Count > 1);
+		Assert.True(Demo("Move", () => cam.position).Count > 1);
+		Assert.True(Demo("Zoom", () => cam.position).Count > 1);
+		Assert.True(Demo("Tilt", () => cam.rotation).Count > 1);
+		Assert.True(Demo("Interaction", () => Tutorial.instance.slider.sliderValue).Count > 1);
+		Assert.Contains(true, Demo("Change level", () => Engine.Shows("Sample scene A, level 2")));
+		Engine.Key(KeyCode.RightArrow);
+		Assert.Contains(Tutorial.SCENE_NAME_NORMAL_1, Demo("Change scene", () => Tutorial.actualTutorialScene));
+		Assert.Equal(Tutorial.SCENE_NAME_NORMAL_2, Tutorial.actualTutorialScene);
 		foreach (string text in new[] { "Options", "Control" })
 		{
 			Engine.Click(Switcher(text));
@@ -57,7 +66,6 @@ public class TutorialTests
 
 		Host.TypeString("+");
 		Host.RunFrames(2);
-		Engine.Key(KeyCode.RightArrow);
 		Host.TypeString("+");
 		Host.RunFrames(30);
 		Assert.Contains(Host.Controls, r => r.style == "headline" && r.text == "Sample scene B, level 3");
@@ -79,6 +87,7 @@ public class TutorialTests
 		Assert.True(Host.Press("options"));
 		Host.Frame();
 		Enter("Tutorial");
+		Assert.True(Host.IsActive(TutorialSceneAnimation.instance.figureBody));
 		Engine.Click(Switcher("Exit tutorial"));
 		for (int i = 0; i < 300 && Application.loadedLevelName != DioramaInfo.SCENE_ANGIOGINESIS; i++) Host.Frame();
 		Assert.Equal(DioramaInfo.SCENE_ANGIOGINESIS, Application.loadedLevelName);
