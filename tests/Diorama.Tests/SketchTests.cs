@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -7,6 +8,26 @@ public class SketchTests
 	static int UndoSteps()
 	{
 		return (int)typeof(CamScript).GetField("undoSteps", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+	}
+
+	// A start with no dialog over the scene but the palette.
+	static void Boot()
+	{
+		string dir = Engine.Fresh();
+		System.Environment.SetEnvironmentVariable("UNITY_WEB_ROOT", dir);
+		Engine.Restart();
+		PlayerPrefsX.SetBool("dontShowWelcomeScreenV2", true);
+		Engine.Boot();
+	}
+
+	[Fact]
+	public void InCameraModeAClickOnTheMainInfoBoxBringsItForward()
+	{
+		Boot();
+		Host.Press("PainterCamera");
+		Engine.Click(Host.Controls.First(r => r.owner == "MainInfoBox" && r.style == "background").rect.Value);
+		Assert.True(MainInfoBox.instance.hasFocus);
+		Assert.Contains(Host.Controls, r => r.text == "More information" && r.enabled);
 	}
 
 	[Fact]

@@ -248,6 +248,9 @@ public class SketchPaletteInfoBox: InfoBox
 	
 	private void SetPaintMode(bool newPaintMode)
 	{
+		if (newPaintMode == paintMode)
+			return;
+		
 		if (newPaintMode)
 		{
 			SetFocus();
