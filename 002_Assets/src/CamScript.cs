@@ -128,6 +128,12 @@ public class CamScript : MonoBehaviour {
 		RenderTargetCopier.ClearRenderTarget(actualFloodFillTexture, new Color(1,1,1,0));
 	}
 
+	public static void ClearActualDrawing ()
+	{
+		ClearActualFloodFillTexture ();
+		RenderTargetCopier.ClearRenderTarget(actualRenderTexture, new Color(1,1,1,0));
+	}
+
 	public static Texture2D GetActualPainting ()
 	{
 		RenderTexture help = new RenderTexture (drawingTextureSizeWidth, drawingTextureSizeHeight, 16, RenderTextureFormat.ARGB32);

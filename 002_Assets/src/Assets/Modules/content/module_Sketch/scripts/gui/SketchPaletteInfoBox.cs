@@ -169,7 +169,7 @@ public class SketchPaletteInfoBox: InfoBox
 		GUILayout.Space(spacing);
 		
         if(GUILayout.Button("",mySkin.GetStyle("PainterDelete"), GUILayout.Width(buttonSize), GUILayout.Height(buttonSize))) {
-			CamScript.ClearActualFloodFillTexture();
+			CamScript.ClearActualDrawing();
 			
 			SetPaintMode(true);
 		}
