@@ -2,8 +2,6 @@ using UnityEngine;
 
 /// <summary>
 /// Clears and copies the render targets of the drawing (CamScript's drawing, flood fill and undo textures).
-/// A render texture's pixels are written by the graphics card (GL.Clear, Graphics.Blit); the engine API this
-/// code is built on has no member that writes them, so the targets keep their pixels.
 /// </summary>
 public static class RenderTargetCopier
 {
@@ -12,6 +10,9 @@ public static class RenderTargetCopier
 	/// </summary>
 	public static void ClearRenderTarget (RenderTexture target, Color color)
 	{
+		RenderTexture.active = target;
+		GL.Clear (true, true, color);
+		RenderTexture.active = null;
 	}
 
 	/// <summary>
@@ -19,6 +20,12 @@ public static class RenderTargetCopier
 	/// </summary>
 	public static void CopyTexturesAlphaBlending (RenderTexture source, RenderTexture target)
 	{
+		RenderTexture.active = target;
+		GL.PushMatrix ();
+		GL.LoadPixelMatrix (0, target.width, target.height, 0);
+		Graphics.DrawTexture (new Rect (0, 0, target.width, target.height), source);
+		GL.PopMatrix ();
+		RenderTexture.active = null;
 	}
 
 	/// <summary>
@@ -26,5 +33,7 @@ public static class RenderTargetCopier
 	/// </summary>
 	public static void CopyTexturesNoBlending (Texture source, RenderTexture target)
 	{
+		Graphics.Blit (source, target);
+		RenderTexture.active = null;
 	}
 }

@@ -31,6 +31,35 @@ public class SketchTests
 	}
 
 	[Fact]
+	public void DeleteClearsTheLinesAndTheFills()
+	{
+		Boot();
+		Texture2D drawn = new Texture2D(Screen.width, Screen.height);
+		drawn.SetPixels(Enumerable.Repeat(Color.red, Screen.width * Screen.height).ToArray());
+		CamScript.SetActualLinePainting(drawn);
+		CamScript.SetActualFloodFillPainting(drawn);
+		Assert.Equal(Color.red, CamScript.GetActualLinePainting().GetPixel(5, 5));
+		Host.Press("PainterDelete");
+		Assert.Equal(0f, CamScript.GetActualLinePainting().GetPixel(5, 5).a);
+		Assert.Equal(0f, CamScript.GetActualFloodFillPainting().GetPixel(5, 5).a);
+	}
+
+	[Fact]
+	public void AFillStopsAtALine()
+	{
+		Boot();
+		Texture2D line = new Texture2D(Screen.width, Screen.height);
+		for (int y = 0; y < Screen.height; y++) line.SetPixel(10, y, Color.black);
+		CamScript.SetActualLinePainting(line);
+		CamScript.FloodFill(5, 5, Color.blue);
+		Host.Frame();
+		Texture2D fills = CamScript.GetActualFloodFillPainting();
+		Assert.Equal(Color.blue, fills.GetPixel(0, Screen.height - 1));
+		Assert.Equal(0f, fills.GetPixel(10, 5).a);
+		Assert.Equal(0f, fills.GetPixel(11, 5).a);
+	}
+
+	[Fact]
 	public void SketchPaletteSetsTheDrawingStateUndoesThroughCamScriptAndClosesTheModule()
 	{
 		string dir = Engine.Fresh();
