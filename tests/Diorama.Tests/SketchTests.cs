@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -7,6 +8,55 @@ public class SketchTests
 	static int UndoSteps()
 	{
 		return (int)typeof(CamScript).GetField("undoSteps", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+	}
+
+	// A start with no dialog over the scene but the palette.
+	static void Boot()
+	{
+		string dir = Engine.Fresh();
+		System.Environment.SetEnvironmentVariable("UNITY_WEB_ROOT", dir);
+		Engine.Restart();
+		PlayerPrefsX.SetBool("dontShowWelcomeScreenV2", true);
+		Engine.Boot();
+	}
+
+	[Fact]
+	public void InCameraModeAClickOnTheMainInfoBoxBringsItForward()
+	{
+		Boot();
+		Host.Press("PainterCamera");
+		Engine.Click(Host.Controls.First(r => r.owner == "MainInfoBox" && r.style == "background").rect.Value);
+		Assert.True(MainInfoBox.instance.hasFocus);
+		Assert.Contains(Host.Controls, r => r.text == "More information" && r.enabled);
+	}
+
+	[Fact]
+	public void DeleteClearsTheLinesAndTheFills()
+	{
+		Boot();
+		Texture2D drawn = new Texture2D(Screen.width, Screen.height);
+		drawn.SetPixels(Enumerable.Repeat(Color.red, Screen.width * Screen.height).ToArray());
+		CamScript.SetActualLinePainting(drawn);
+		CamScript.SetActualFloodFillPainting(drawn);
+		Assert.Equal(Color.red, CamScript.GetActualLinePainting().GetPixel(5, 5));
+		Host.Press("PainterDelete");
+		Assert.Equal(0f, CamScript.GetActualLinePainting().GetPixel(5, 5).a);
+		Assert.Equal(0f, CamScript.GetActualFloodFillPainting().GetPixel(5, 5).a);
+	}
+
+	[Fact]
+	public void AFillStopsAtALine()
+	{
+		Boot();
+		Texture2D line = new Texture2D(Screen.width, Screen.height);
+		for (int y = 0; y < Screen.height; y++) line.SetPixel(10, y, Color.black);
+		CamScript.SetActualLinePainting(line);
+		CamScript.FloodFill(5, 5, Color.blue);
+		Host.Frame();
+		Texture2D fills = CamScript.GetActualFloodFillPainting();
+		Assert.Equal(Color.blue, fills.GetPixel(0, Screen.height - 1));
+		Assert.Equal(0f, fills.GetPixel(10, 5).a);
+		Assert.Equal(0f, fills.GetPixel(11, 5).a);
 	}
 
 	[Fact]

@@ -169,7 +169,7 @@ public class SketchPaletteInfoBox: InfoBox
 		GUILayout.Space(spacing);
 		
         if(GUILayout.Button("",mySkin.GetStyle("PainterDelete"), GUILayout.Width(buttonSize), GUILayout.Height(buttonSize))) {
-			CamScript.ClearActualFloodFillTexture();
+			CamScript.ClearActualDrawing();
 			
 			SetPaintMode(true);
 		}
@@ -248,6 +248,9 @@ public class SketchPaletteInfoBox: InfoBox
 	
 	private void SetPaintMode(bool newPaintMode)
 	{
+		if (newPaintMode == paintMode)
+			return;
+		
 		if (newPaintMode)
 		{
 			SetFocus();
