@@ -225,6 +225,17 @@ public class NavigationTests
 	}
 
 	[Fact]
+	public void ThePictureParagraphOfTheSceneTextShowsThePictureItsPathNames()
+	{
+		Engine.Fresh();
+		Open();
+		Assert.Contains(Of("MainInfoBox", "Texture"), r => r.text == "1a");
+		Language.SetActualLanguage("german");
+		Host.RunFrames(2);
+		Assert.Contains(Of("MainInfoBox", "Texture"), r => r.text == "1a");
+	}
+
+	[Fact]
 	public void ZoomAndMoveFollowATwoRowStructureAndSkipItsEmptyCells()
 	{
 		Engine.Fresh();

@@ -5,6 +5,7 @@ public class LanguageParagraph
 {
 	public Texture2D GetPicture() {
 		if(type == ParagraphType.PICTURE){
+			if(picture == null) ReloadPicture();
 			return picture;
 		}
 		return null;
