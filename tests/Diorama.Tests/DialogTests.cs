@@ -190,6 +190,23 @@ public class DialogTests
 	}
 
 	[Fact]
+	public void SendMailPostsTheSubjectTyped()
+	{
+		string posted = Path.Combine(FreshWithWeb(), "mailer.example", "posted");
+		BootToScene();
+		Click("options");
+		PressAll("Share", "Send by mail");
+		Host.RunFrames(30);
+		Host.Type(0, "friend@example.org");
+		Host.Type(1, "me@example.org");
+		Host.Type(2, "Look at this");
+		Host.Frame();
+		PressAll("Send");
+		Host.RunFrames(30);
+		Assert.Contains("titel=Look at this", File.ReadAllText(Path.Combine(Directory.GetDirectories(posted, "*_mail.php").Single(), "fields.txt")));
+	}
+
+	[Fact]
 	public void EscapeOpensTheQuitBoxNoClosesItYesSavesAndQuits()
 	{
 		Engine.Fresh();

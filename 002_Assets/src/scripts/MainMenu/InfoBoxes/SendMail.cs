@@ -168,7 +168,7 @@ public class SendMail : InfoBox
 		form2.AddField ("salt", salt);
 		form2.AddField ("pepper", pepper);
 
-		form2.AddField ("titel", term.title);
+		form2.AddField ("titel", this.subjectInputText);
 		form2.AddField ("add", this.addtionInputText);
 		string content = string.Empty;
 		if (term.sceneRelatedContent.paragraphs != null) {
