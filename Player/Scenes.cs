@@ -9,6 +9,7 @@ public static partial class Scenes
 	public static void Build(string name)
 	{
 		Obj("GlobalControl", null, typeof(GlobalControl));
+		Obj("MainLight", null, typeof(Light), typeof(MainLight));
 		switch (name)
 		{
 			case DioramaInfo.SCENE_GROWTH: Growth(); break;

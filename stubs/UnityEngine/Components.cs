@@ -1,4 +1,4 @@
-// Stand-in for Unity's built-in components and assets (camera, renderers, materials, meshes, physics, particles, animation):
+// Stand-in for Unity's built-in components and assets (camera, light, renderers, materials, meshes, physics, particles, animation):
 // plain holders of the values the code sets and reads; the camera's projection is real, nothing is rendered.
 using System.Collections;
 using System.Collections.Generic;
@@ -67,6 +67,13 @@ namespace UnityEngine
 			ray.direction = dir;
 			return ray;
 		}
+	}
+
+	public enum LightShadows { None, Hard, Soft }
+
+	public class Light : Behaviour
+	{
+		public LightShadows shadows { get; set; }
 	}
 
 	public class Collider : Component

@@ -314,7 +314,7 @@ public class SmallToolTests
 		Engine.Fresh();
 		PlaySaveComponent loaded = null;
 		MainLight light = null;
-		Scene(() => { loaded = Obj("Saved", typeof(PlaySaveComponent)).GetComponent<PlaySaveComponent>(); light = Obj("Sun", typeof(MainLight)).GetComponent<MainLight>(); });
+		Scene(() => { loaded = Obj("Saved", typeof(PlaySaveComponent)).GetComponent<PlaySaveComponent>(); light = Obj("Sun", typeof(Light), typeof(MainLight)).GetComponent<MainLight>(); });
 		Assert.False(loaded.added_runtime);
 		Assert.Same(light, MainLight.instance);
 

@@ -38,6 +38,18 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void TheMainLightCastsShadowsInTheScenesAndNotInTheTutorial()
+	{
+		Engine.Fresh();
+		FractalCube.maxDepth = 1;
+		Engine.Boot();
+		Assert.Equal(LightShadows.Soft, MainLight.instance.GetComponent<Light>().shadows);
+		Engine.CloseSketch();
+		Enter("Get started");
+		Assert.Equal(LightShadows.None, MainLight.instance.GetComponent<Light>().shadows);
+	}
+
+	[Fact]
 	public void TutorialFliesInPlaysEachDemoMovesBetweenSubScenesAndExitsToTheSceneItCameFrom()
 	{
 		Engine.Fresh();

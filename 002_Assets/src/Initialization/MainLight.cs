@@ -8,5 +8,6 @@ public class MainLight : MonoBehaviour {
     public void Awake()
     {
         instance = this;
+        GlobalLightSettings.ApplyToMainLight();
     }
 }

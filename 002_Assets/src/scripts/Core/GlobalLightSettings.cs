@@ -20,6 +20,7 @@ public static class GlobalLightSettings
 			shadowSettingScene = null;
 		}
 		Debugger.LogMedium("light settings: shadows " + (shadowEnabled ? "enabled" : "disabled"));
+		ApplyToMainLight();
 	}
 	
 	public static void SetShadowEnabled(bool enabled)
@@ -27,5 +28,14 @@ public static class GlobalLightSettings
 		shadowEnabled = enabled;
 		shadowSettingScene = Application.loadedLevelName;
 		Debugger.LogMedium("light settings: shadows " + (shadowEnabled ? "enabled" : "disabled"));
+		ApplyToMainLight();
+	}
+	
+	/// <summary>
+	/// Switches the shadows of the scene's main light (MainLight.instance) as the settings say.
+	/// </summary>
+	public static void ApplyToMainLight()
+	{
+		if(MainLight.instance) MainLight.instance.GetComponent<Light>().shadows = shadowEnabled ? LightShadows.Soft : LightShadows.None;
 	}
 }
