@@ -5,7 +5,7 @@
 //   drag X1 Y1 X2 Y2 [N]  press at the first point, move to the second over N frames (default 10), release
 //   mouse X Y             move the mouse
 //   scroll D              the mouse wheel turns by D for a frame
-//   press TEXT            press the button or toggle whose text or style name is TEXT (one frame)
+//   press TEXT            press the button or toggle whose text or style name is TEXT (one frame; the mouse button goes up in it, as in a click)
 //   hold TEXT | release   hold a repeat button down until release
 //   type [#N] TEXT        type TEXT into the first (or N-th) text field of the next frame
 //   slider N VALUE        set the N-th layout slider of the next frame

@@ -237,7 +237,7 @@ namespace UnityEngine
 		internal static bool Clicked(GUIRecord r, bool repeat)
 		{
 			if (Pressed(r, repeat)) return true;
-			if (!answering || !r.enabled || !r.rect.HasValue) return false;
+			if (!answering || !r.enabled || !r.rect.HasValue || press != null) return false;
 			Rect s = r.rect.Value;
 			if (!s.Contains(MouseGUI(Input.mouseDownPosition))) return false;
 			if (repeat) return Input.GetMouseButton(0) && s.Contains(MouseGUI(Input.mousePosition));
@@ -414,9 +414,11 @@ namespace UnityEngine
 		public static IList<GUIRecord> Controls { get { return GUI.lastFrame.AsReadOnly(); } }
 
 		// Presses (for one frame) the first enabled button or toggle whose text or style name is target; returns whether one answered.
+		// As in a click, the mouse button goes up in that frame (it went down on that control, so no other answers the mouse).
 		public static bool Press(string target)
 		{
 			GUI.press = target;
+			Input.buttons[0] = true;
 			Frame();
 			return GUI.pressFound;
 		}

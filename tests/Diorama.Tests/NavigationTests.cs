@@ -225,6 +225,17 @@ public class NavigationTests
 	}
 
 	[Fact]
+	public void PressingTheControlButtonsAgainAnswersEveryPress()
+	{
+		Engine.Fresh();
+		Open();
+		Assert.True(Host.Press("pause"));
+		Assert.True(GlobalControl.isPaused);
+		Assert.True(Host.Press("play"));
+		Assert.False(GlobalControl.isPaused);
+	}
+
+	[Fact]
 	public void ThePictureParagraphOfTheSceneTextShowsThePictureItsPathNames()
 	{
 		Engine.Fresh();
