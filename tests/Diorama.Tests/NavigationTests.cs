@@ -225,6 +225,28 @@ public class NavigationTests
 	}
 
 	[Fact]
+	public void PressingTheControlButtonsAgainAnswersEveryPress()
+	{
+		Engine.Fresh();
+		Open();
+		Assert.True(Host.Press("pause"));
+		Assert.True(GlobalControl.isPaused);
+		Assert.True(Host.Press("play"));
+		Assert.False(GlobalControl.isPaused);
+	}
+
+	[Fact]
+	public void ThePictureParagraphOfTheSceneTextShowsThePictureItsPathNames()
+	{
+		Engine.Fresh();
+		Open();
+		Assert.Contains(Of("MainInfoBox", "Texture"), r => r.text == "1a");
+		Language.SetActualLanguage("german");
+		Host.RunFrames(2);
+		Assert.Contains(Of("MainInfoBox", "Texture"), r => r.text == "1a");
+	}
+
+	[Fact]
 	public void ZoomAndMoveFollowATwoRowStructureAndSkipItsEmptyCells()
 	{
 		Engine.Fresh();
