@@ -46,7 +46,13 @@ public static partial class Scenes
 		toCapillary.GetComponent<LysinEmitter>().billboardObject = billboards;
 		Obj("Screen Fader", Obj("ScreenFaderCamera", null, typeof(Camera)).transform, typeof(MeshFilter), typeof(MeshRenderer), typeof(Background));
 		Transform intermezzo = Obj("INTERMEZZO", null).transform;
-		Obj("CollagenaseController", intermezzo);
+		// the intermezzo's controller drives its collagenases, their lysine (each drawn through its billboards) and its collagen cloth
+		CollagenaseController collagenase = Add<CollagenaseController>("CollagenaseController", intermezzo);
+		GameObject intermezzoBillboards = Obj("IntermezzoBillboards", intermezzo, typeof(ParticleBillboards));
+		collagenase.collagenases = Add<MetastaticPacmanEmmiter>("IntermezzoEmmiter", intermezzo);
+		collagenase.collagenases.billboardObject = intermezzoBillboards;
+		collagenase.lysin = Add<LysinEmitter>("IntermezzoLysin", intermezzo);
+		collagenase.lysin.billboardObject = Obj("IntermezzoLysinBillboards", intermezzo, typeof(ParticleBillboards));
 		EventMarker zoom = Labelled<EventMarker>("ZoomMarker", "collagenase_intermezzo");
 		zoom.eventName = "Intermezzo";
 
@@ -63,7 +69,8 @@ public static partial class Scenes
 		c.pacmanAndLysinEmitter = toCapillary;
 		c.kollagenaseLittle = Kollagenase();
 		c.intermezzoZelle = Add<MegaModifyObject>("IntermezzoZelle", intermezzo);
-		c.intermezzoTuch = Add<MegaModifyObject>("IntermezzoTuch", intermezzo);
+		c.intermezzoTuch = Obj("IntermezzoTuch", intermezzo, typeof(MeshRenderer), typeof(MegaModifyObject)).GetComponent<MegaModifyObject>();
+		collagenase.kollagenTuch = c.intermezzoTuch.gameObject;
 		c.zoomMarker = zoom;
 		c.cancerCellMarker = Labelled<Marker>("CancerCellMarker", "cancer_cells");
 		c.collagenMarker = Labelled<Marker>("CollagenMarker", "collagen_fibers");

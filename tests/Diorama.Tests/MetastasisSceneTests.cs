@@ -99,7 +99,14 @@ public class MetastasisSceneTests
 		Engine.Click(camera);
 		Engine.Click(camera);
 		RunUntil("RUN_INTERMEZZO");
+		Host.RunFrames(60);
 
+		// the intermezzo's controller started its collagenases, no lysine at a low supply; pause reaches both
+		Assert.NotEqual(0, Get<ParticleBillboards>("IntermezzoBillboards").NumBillboardsRendered);
+		Assert.Equal(0, Get<ParticleBillboards>("IntermezzoLysinBillboards").NumBillboardsRendered);
+		Click("pause");
+		Assert.True(Get<MetastaticPacmanEmmiter>("IntermezzoEmmiter").doPause && Get<LysinEmitter>("IntermezzoLysin").doPause);
+		Click("play");
 		Assert.True(intermezzoActive.GetBoolean());
 		Assert.True(c.kollagenaseLittle.hide);
 		Assert.True(c.cancerCellMarker.hide);
@@ -117,9 +124,27 @@ public class MetastasisSceneTests
 		Assert.False(Host.IsActive(Host.FindAny("INTERMEZZO")));
 		Assert.True(MicroNutrientSwitcher.instance.show);
 		Assert.Equal(-1, Camera.main.cullingMask);
-		// the intermezzo's own controller script is not among the project's files: its messages find no receiver
-		Assert.Equal(new[] { "ERROR: SendMessage EnableLysin has no receiver!", "ERROR: SendMessage SetKollagenTuchAlpha has no receiver!",
-			"ERROR: SendMessage Restart has no receiver!" }, Host.errors);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void IntermezzoAtAHighSupplyBringsLysineAndShowsTheClothAsClosedAsInTheScene()
+	{
+		Load<MetastaseSceneControl>(DioramaInfo.SCENE_METASTASIS);
+		RunUntil("ENROLL_WANDERZELL");
+		Supply(60);
+		RunUntil(() => Get<MeshRenderer>("CollagenTuch1").material.GetFloat("_fade") == 1f);
+
+		Assert.True(Host.Press("Collagenases up close"));
+		Host.RunFrames(10);
+		Rect camera = Host.Controls.First(r => r.text == "icon_marker_camera").rect.Value;
+		Engine.Click(camera);
+		Engine.Click(camera);
+		RunUntil("RUN_INTERMEZZO");
+		Host.RunFrames(60);
+		Assert.NotEqual(0, Get<ParticleBillboards>("IntermezzoLysinBillboards").NumBillboardsRendered);
+		Assert.Equal(1f, Get<MeshRenderer>("IntermezzoTuch").material.GetFloat("_fade"));
+		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
