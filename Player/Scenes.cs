@@ -99,5 +99,14 @@ public static partial class Scenes
 		c.cancerCellMarker = Labelled<Marker>("CancerCellMarker", "cancer_cells");
 		c.collagenMarker = Labelled<Marker>("CollagenMarker", "collagen_fibers");
 		c.pacmanMarker = Labelled<Marker>("PacmanMarker", "collagenases");
+
+		// the collagenases on the collagen, as many as the controller sets (ParticleBillboardStarEmitter.numPacmans),
+		// drawn through "BillboardsPacMan"
+		c.collagenNetObject.GetComponent<MeshFilter>().sharedMesh = Triangle();
+		ParticleBillboardStarEmitter pacmans = Add<ParticleBillboardStarEmitter>("PacmanAndLysinEmitter", null);
+		pacmans.billboardObject = Obj("BillboardsPacMan", null, typeof(ParticleBillboards));
+		pacmans.collisionObject = c.collagenNetObject;
+		pacmans.PacmansOnSurfaceControl = true;
+		c.pacmanAndLysinEmitter = pacmans.gameObject;
 	}
 }

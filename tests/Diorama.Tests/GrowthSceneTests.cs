@@ -160,6 +160,7 @@ public class GrowthSceneTests
 		Host.RunFrames(900);
 		Assert.InRange(scene.collagenNetObject.renderer.material.GetFloat("_fade"), 0.599f, 0.601f);
 		Assert.Equal(55, ParticleBillboardStarEmitter.numPacmans);
+		Assert.Equal(55, Host.FindAny("BillboardsPacMan").GetComponent<ParticleBillboards>().NumBillboardsRendered);
 		Assert.Equal(0, scene.growthRound);
 		Assert.Equal(GrowthSceneControl.GROWTH_STATES.DELAY, scene.growthState);
 		Assert.Equal(3f, Host.FindAny("cancer_cell_1").GetComponent<MegaPointCache>().time, 3);
