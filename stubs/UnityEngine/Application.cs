@@ -33,9 +33,11 @@ namespace UnityEngine
 	public sealed class Time
 	{
 		const float frameTime = 1f / 60f;
+		const float fixedDeltaTime = 0.02f;
 		static float _timeScale = 1f;
 		static int frames;
 		static float scaledTime;
+		static int fixedSteps;
 
 		public static float deltaTime { get { return frameTime * _timeScale; } }
 		public static float time { get { return scaledTime; } }
@@ -48,11 +50,20 @@ namespace UnityEngine
 			scaledTime += deltaTime;
 		}
 
+		// As in Unity, FixedUpdate runs at every fixed step (0.02 s of scaled time) up to the frame's time: true while one is due.
+		internal static bool FixedStep()
+		{
+			if (fixedSteps * fixedDeltaTime > scaledTime) return false;
+			fixedSteps++;
+			return true;
+		}
+
 		internal static void Reset()
 		{
 			_timeScale = 1f;
 			frames = 0;
 			scaledTime = 0f;
+			fixedSteps = 0;
 		}
 	}
 

@@ -104,7 +104,7 @@ namespace UnityEngine
 			// as in Unity, a script added during another's Start starts in the same frame, before the Updates
 			for (int i = 0; i < behaviours.Count; i++)
 				if (!behaviours[i].started && behaviours[i].isActiveAndEnabled) { behaviours[i].started = true; Messages.Call(behaviours[i], "Start"); }
-			Each("FixedUpdate");
+			while (Time.FixedStep()) Each("FixedUpdate");
 			Each("Update");
 			Each("LateUpdate");
 			Resume(false);

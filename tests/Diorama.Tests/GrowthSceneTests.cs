@@ -115,6 +115,20 @@ public class GrowthSceneTests
 		Assert.Equal(90f, MicroNutrientSlider.actualValue, 1);
 	}
 
+	// The slider's delay buffer fills at every fixed step (0.02 s of scene time): the delayed supply follows 200 steps, 4 s,
+	// later; held fast forward runs four times the scene time a frame, so 60 frames.
+	[Fact]
+	public void DelayedSupplyFollowsFourSecondsOfSceneTimeLaterAlsoUnderFastForward()
+	{
+		Start();
+		Mouse(At("fastForward"), true);
+		MicroNutrientSlider.instance.sliderValue = 60f;
+		Host.RunFrames(58);
+		Assert.Equal(10f, MicroNutrientSlider.delayedValue);
+		Host.RunFrames(4);
+		Assert.True(MicroNutrientSlider.delayedValue > 10f);
+	}
+
 	[Fact]
 	public void TumourGrowsRoundByRoundUntilAHighSupplyCollapsesItAndRestartResetsIt()
 	{
