@@ -115,6 +115,20 @@ public class GrowthSceneTests
 		Assert.Equal(90f, MicroNutrientSlider.actualValue, 1);
 	}
 
+	// The slider's delay buffer fills at every fixed step (0.02 s of scene time): the delayed supply follows 200 steps, 4 s,
+	// later; held fast forward runs four times the scene time a frame, so 60 frames.
+	[Fact]
+	public void DelayedSupplyFollowsFourSecondsOfSceneTimeLaterAlsoUnderFastForward()
+	{
+		Start();
+		Mouse(At("fastForward"), true);
+		MicroNutrientSlider.instance.sliderValue = 60f;
+		Host.RunFrames(58);
+		Assert.Equal(10f, MicroNutrientSlider.delayedValue);
+		Host.RunFrames(4);
+		Assert.True(MicroNutrientSlider.delayedValue > 10f);
+	}
+
 	[Fact]
 	public void TumourGrowsRoundByRoundUntilAHighSupplyCollapsesItAndRestartResetsIt()
 	{
@@ -160,6 +174,7 @@ public class GrowthSceneTests
 		Host.RunFrames(900);
 		Assert.InRange(scene.collagenNetObject.renderer.material.GetFloat("_fade"), 0.599f, 0.601f);
 		Assert.Equal(55, ParticleBillboardStarEmitter.numPacmans);
+		Assert.Equal(55, Host.FindAny("BillboardsPacMan").GetComponent<ParticleBillboards>().NumBillboardsRendered);
 		Assert.Equal(0, scene.growthRound);
 		Assert.Equal(GrowthSceneControl.GROWTH_STATES.DELAY, scene.growthState);
 		Assert.Equal(3f, Host.FindAny("cancer_cell_1").GetComponent<MegaPointCache>().time, 3);
