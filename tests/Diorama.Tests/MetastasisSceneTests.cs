@@ -56,6 +56,18 @@ public class MetastasisSceneTests
 		return Host.FindAny(name).GetComponent<T>();
 	}
 
+	// the zoom marker's text, then its camera icon: the first click makes it clickable, the second flies into the intermezzo
+	static void EnterIntermezzo()
+	{
+		Assert.True(Host.Press("Collagenases up close"));
+		Host.RunFrames(10);
+		Rect camera = Host.Controls.First(r => r.text == "icon_marker_camera").rect.Value;
+		Engine.Click(camera);
+		Engine.Click(camera);
+		RunUntil("RUN_INTERMEZZO");
+		Host.RunFrames(60);
+	}
+
 	static void Click(string style)
 	{
 		Engine.Click(Host.Controls.First(r => r.style == style).rect.Value);
@@ -92,14 +104,7 @@ public class MetastasisSceneTests
 		Assert.False(c.zoomMarker.close);
 		int from = Host.log.Count;
 
-		// the marker's text, then its camera icon (the press leaves the marker's button blocked until a mouse button goes up)
-		Assert.True(Host.Press("Collagenases up close"));
-		Host.RunFrames(10);
-		Rect camera = Host.Controls.First(r => r.text == "icon_marker_camera").rect.Value;
-		Engine.Click(camera);
-		Engine.Click(camera);
-		RunUntil("RUN_INTERMEZZO");
-		Host.RunFrames(60);
+		EnterIntermezzo();
 
 		// the intermezzo's controller started its collagenases, no lysine at a low supply; pause reaches both
 		Assert.NotEqual(0, Get<ParticleBillboards>("IntermezzoBillboards").NumBillboardsRendered);
@@ -135,13 +140,7 @@ public class MetastasisSceneTests
 		Supply(60);
 		RunUntil(() => Get<MeshRenderer>("CollagenTuch1").material.GetFloat("_fade") == 1f);
 
-		Assert.True(Host.Press("Collagenases up close"));
-		Host.RunFrames(10);
-		Rect camera = Host.Controls.First(r => r.text == "icon_marker_camera").rect.Value;
-		Engine.Click(camera);
-		Engine.Click(camera);
-		RunUntil("RUN_INTERMEZZO");
-		Host.RunFrames(60);
+		EnterIntermezzo();
 		Assert.NotEqual(0, Get<ParticleBillboards>("IntermezzoLysinBillboards").NumBillboardsRendered);
 		Assert.Equal(1f, Get<MeshRenderer>("IntermezzoTuch").material.GetFloat("_fade"));
 		Assert.Empty(Host.errors);
