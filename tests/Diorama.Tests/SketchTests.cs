@@ -62,11 +62,7 @@ public class SketchTests
 	[Fact]
 	public void SketchPaletteSetsTheDrawingStateUndoesThroughCamScriptAndClosesTheModule()
 	{
-		string dir = Engine.Fresh();
-		System.Environment.SetEnvironmentVariable("UNITY_WEB_ROOT", dir);
-		Engine.Restart();
-		PlayerPrefsX.SetBool("dontShowWelcomeScreenV2", true);
-		Engine.Boot();
+		Boot();
 		Assert.Contains(CoreModules.moduleInfos, m => m.name == SketchControl.moduleName);
 		GameObject module = SketchPaletteInfoBox.instance.sketchGO;
 		Assert.NotNull(module.GetComponent<SketchControl>());
