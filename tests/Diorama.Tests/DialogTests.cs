@@ -159,7 +159,7 @@ public class DialogTests
 	}
 
 	[Fact]
-	public void SendMailRefusesAnInvalidAddressThenPostsTheScreenshotAndTheMail()
+	public void SendMailRefusesAnInvalidAddressThenPostsTheScreenshotAndTheMailWithTheSubjectTyped()
 	{
 		string posted = Path.Combine(FreshWithWeb(), "mailer.example", "posted");
 		BootToScene();
@@ -176,34 +176,18 @@ public class DialogTests
 
 		Host.Type(0, "friend@example.org");
 		Host.Type(1, "me@example.org");
+		Host.Type(2, "Look at this");
 		Host.Frame();
 		PressAll("Send");
 		Host.RunFrames(30);
 		byte[] png = File.ReadAllBytes(Directory.GetFiles(Path.Combine(posted, "001_img.php"), "*.png").Single());
 		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
 		string mail = File.ReadAllText(Path.Combine(posted, "002_mail.php", "fields.txt"));
-		Assert.Contains("titel=Tumour growth", mail);
+		Assert.Contains("titel=Look at this", mail);
 		Assert.Contains("text=\\nHow a tumour grows", mail);
 		Assert.Contains("adr=friend@example.org", mail);
 		Assert.Contains("from=me@example.org", mail);
 		Assert.Null(GlobalControl.instanceGameObject.GetComponent<SendMail>());
-	}
-
-	[Fact]
-	public void SendMailPostsTheSubjectTyped()
-	{
-		string posted = Path.Combine(FreshWithWeb(), "mailer.example", "posted");
-		BootToScene();
-		Click("options");
-		PressAll("Share", "Send by mail");
-		Host.RunFrames(30);
-		Host.Type(0, "friend@example.org");
-		Host.Type(1, "me@example.org");
-		Host.Type(2, "Look at this");
-		Host.Frame();
-		PressAll("Send");
-		Host.RunFrames(30);
-		Assert.Contains("titel=Look at this", File.ReadAllText(Path.Combine(Directory.GetDirectories(posted, "*_mail.php").Single(), "fields.txt")));
 	}
 
 	[Fact]
