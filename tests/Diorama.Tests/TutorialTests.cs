@@ -38,25 +38,15 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void TheMainLightCastsShadowsInTheScenesAndNotInTheTutorial()
+	public void TutorialFliesInWithoutShadowsPlaysEachDemoMovesBetweenSubScenesAndExitsToTheSceneItCameFrom()
 	{
 		Engine.Fresh();
-		FractalCube.maxDepth = 1;
+		FractalCube.maxDepth = 1; // the stand-in's frames are slow with the 23437 cubes of depth 6
 		Engine.Boot();
 		Assert.Equal(LightShadows.Soft, MainLight.instance.GetComponent<Light>().shadows);
 		Engine.CloseSketch();
 		Enter("Get started");
 		Assert.Equal(LightShadows.None, MainLight.instance.GetComponent<Light>().shadows);
-	}
-
-	[Fact]
-	public void TutorialFliesInPlaysEachDemoMovesBetweenSubScenesAndExitsToTheSceneItCameFrom()
-	{
-		Engine.Fresh();
-		FractalCube.maxDepth = 1; // the stand-in's frames are slow with the 23437 cubes of depth 6
-		Engine.Boot();
-		Engine.CloseSketch();
-		Enter("Get started");
 
 		Transform cam = CameraControl.instance.transform;
 		Assert.Contains("Body", Demo("Information", () => MainInfoBox.instance.languageTerm.title));
@@ -89,6 +79,7 @@ public class TutorialTests
 		Engine.Click(Switcher("Exit tutorial"));
 		for (int i = 0; i < 300 && Application.loadedLevelName != DioramaInfo.SCENE_GROWTH; i++) Host.Frame();
 		Assert.Equal(DioramaInfo.SCENE_GROWTH, SceneManager.actualScene);
+		Assert.Equal(LightShadows.Soft, MainLight.instance.GetComponent<Light>().shadows);
 
 		Host.RunFrames(30);
 		Engine.CloseDialogs();
