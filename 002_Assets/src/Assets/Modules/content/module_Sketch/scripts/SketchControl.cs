@@ -26,6 +26,10 @@ public class SketchControl : MonoBehaviour
 				drawingCamera.targetTexture = new RenderTexture(Screen.width, Screen.height, 16, RenderTextureFormat.ARGB32);
 		}
 		
+		// the pen (the palette's Close destroys it)
+		NetworkManager.penGO = new GameObject("Pen");
+		NetworkManager.penGO.AddComponent<PenController>();
+		
 		// the palette is a dialog of the framework's GUI (none when the core is started externally)
 		if (GlobalControl.instanceGameObject)
 		{
