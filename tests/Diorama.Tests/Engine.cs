@@ -110,6 +110,20 @@ public static class Engine
 		Host.Frame();
 	}
 
+	// A drag with the left mouse button (GUI pixels, y from the top): down at from, held over ten frames to to, up there.
+	public static void Drag(Vector2 from, Vector2 to)
+	{
+		Host.SetMouseButton(0, true);
+		for (int i = 0; i <= 10; i++)
+		{
+			Vector2 at = Vector2.Lerp(from, to, i / 10f);
+			Host.SetMousePosition(at.x, Screen.height - at.y);
+			Host.Frame();
+		}
+		Host.SetMouseButton(0, false);
+		Host.Frame();
+	}
+
 	// A key held for a frame, then released for a frame.
 	public static void Key(KeyCode key)
 	{

@@ -47,19 +47,12 @@ public class GrowthSceneTests
 		Mouse(at, false);
 	}
 
-	static void Drag(Vector2 from, Vector2 to)
-	{
-		Mouse(from, true);
-		for (int i = 1; i <= 10; i++) Mouse(Vector2.Lerp(from, to, i / 10f), true);
-		Mouse(to, false);
-	}
-
 	// Drags the slider's thumb to the given supply.
 	static void Supply(float value)
 	{
 		Rect thumb = Find("sliderThumb").rect.Value, track = Find("micronutrientSliderBackground").rect.Value;
 		float x = track.x + (track.width - thumb.width) * value / 100f;
-		Drag(thumb.center, thumb.center + new Vector2(x - thumb.x, 0f));
+		Engine.Drag(thumb.center, thumb.center + new Vector2(x - thumb.x, 0f));
 	}
 
 	static void ShowSlider()
@@ -263,7 +256,7 @@ public class GrowthSceneTests
 		CameraControl cam = CameraControl.instance;
 		Vector2 free = new Vector2(300f, 300f);
 
-		Drag(free, free + new Vector2(100f, 0f));
+		Engine.Drag(free, free + new Vector2(100f, 0f));
 		Host.RunFrames(60);
 		Assert.InRange(cam.rotation.x, 20f, 90f);
 		Assert.Equal(10f, Vector3.Distance(cam.transform.position, cam.center), 3);
@@ -276,20 +269,20 @@ public class GrowthSceneTests
 
 		Host.TypeString("z");
 		Host.Frame();
-		Drag(free, free + new Vector2(50f, 0f));
+		Engine.Drag(free, free + new Vector2(50f, 0f));
 		Assert.InRange(cam.zoom, 15f, 19f);
 
 		for (int i = 0; i < 2; i++)
 		{
 			Host.TypeString(" ");
 			Host.Frame();
-			Drag(new Vector2(700f, 300f), new Vector2(100f, 300f));
+			Engine.Drag(new Vector2(700f, 300f), new Vector2(100f, 300f));
 		}
 		Host.RunFrames(60);
 		Assert.Equal(cam.zoom, cam.drag.x, 3);
 
 		Vector3 rotation = cam.rotation;
-		Drag(At("vitamineIconLow"), At("vitamineIconLow") + new Vector2(200f, -100f));
+		Engine.Drag(At("vitamineIconLow"), At("vitamineIconLow") + new Vector2(200f, -100f));
 		Host.RunFrames(30);
 		Assert.True(rotation == cam.rotation);
 	}
@@ -307,7 +300,7 @@ public class GrowthSceneTests
 			preset.rotationLimintMax = new Vector2(20f, 10f);
 		});
 		Assert.Equal(15f, CameraControl.instance.zoom);
-		Drag(new Vector2(100f, 300f), new Vector2(700f, 100f));
+		Engine.Drag(new Vector2(100f, 300f), new Vector2(700f, 100f));
 		Host.RunFrames(60);
 		Assert.Equal(20f, CameraControl.instance.rotation.x, 3);
 		Assert.Equal(10f, CameraControl.instance.rotation.y, 3);

@@ -30,32 +30,19 @@ public class SketchTests
 		Assert.Contains(Host.Controls, r => r.text == "More information" && r.enabled);
 	}
 
-	// A drag with the left mouse button held (screen pixels, y from the bottom, as the drawing's), over ten frames.
-	static void Drag(float x1, float y1, float x2, float y2)
-	{
-		Host.SetMouseButton(0, true);
-		for (int i = 0; i <= 10; i++)
-		{
-			Host.SetMousePosition(Mathf.Lerp(x1, x2, i / 10f), Mathf.Lerp(y1, y2, i / 10f));
-			Host.Frame();
-		}
-		Host.SetMouseButton(0, false);
-		Host.Frame();
-	}
-
 	[Fact]
 	public void ThePenDrawsOutsideThePaletteTheRubberWipesAndUndoBringsTheStrokeBack()
 	{
 		Boot();
 		Host.Press("PainterPen");
 		Host.Press("PainterColorBlue");
-		Drag(100, 320, 600, 320);
+		Engine.Drag(new Vector2(100, 400), new Vector2(600, 400));
 		Texture2D lines = CamScript.GetActualLinePainting();
 		Assert.Equal(GUIControl.pickedColor, lines.GetPixel(300, 321));
 		Assert.Equal(0f, lines.GetPixel(300, 330).a);
 
 		Host.Press("PainterRubber");
-		Drag(300, 420, 300, 220);
+		Engine.Drag(new Vector2(300, 300), new Vector2(300, 500));
 		Assert.Equal(0f, CamScript.GetActualLinePainting().GetPixel(300, 320).a);
 		Assert.Equal(GUIControl.pickedColor, CamScript.GetActualLinePainting().GetPixel(200, 320));
 		Host.Press("PainterUndo");
@@ -63,7 +50,7 @@ public class SketchTests
 
 		Host.Press("PainterPen");
 		Rect palette = SketchPaletteInfoBox.instance.GetBounds();
-		Drag(palette.center.x, Screen.height - palette.center.y, 300, 100);
+		Engine.Drag(palette.center, new Vector2(300, Screen.height - 100));
 		Assert.Equal(0f, CamScript.GetActualLinePainting().GetPixel(300, 100).a);
 	}
 
