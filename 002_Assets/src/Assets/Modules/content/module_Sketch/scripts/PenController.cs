@@ -32,12 +32,8 @@ public class PenController : MonoBehaviour
 				return;
 			
 			CamScript.PrepareLineDraw();
-			RenderTexture drawing = CamScript.actualRenderTexture;
-			stroke = new Texture2D(drawing.width, drawing.height, TextureFormat.RGBA32, false);
-			RenderTexture.active = drawing;
-			stroke.ReadPixels(new Rect(0, 0, drawing.width, drawing.height), 0, 0);
-			RenderTexture.active = null;
-			covered = new bool[drawing.width * drawing.height];
+			stroke = CamScript.GetActualLinePainting();
+			covered = new bool[stroke.width * stroke.height];
 			lastPosition = position;
 		}
 		if(stroke == null)
