@@ -40,7 +40,7 @@ public virtual void CreateAttractors() {
 	{
 		var i = (int)0;
 		while (i < totPreCalcAtrractors) {
-			preCalcStr = preCalcStr + precalcAttractors[i].x + "," + precalcAttractors[i].y + "," + precalcAttractors[i].z;
+			preCalcStr = preCalcStr + "Vector3(" + precalcAttractors[i].x + "," + precalcAttractors[i].y + "," + precalcAttractors[i].z + ")";
 			if (i != totPreCalcAtrractors - (int)1)
 				preCalcStr = preCalcStr + ",";
 			nAttractorsInLine++;

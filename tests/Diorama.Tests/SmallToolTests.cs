@@ -58,11 +58,17 @@ public class SmallToolTests
 		Assert.Equal(20, lines.Length - 3);
 		foreach (string line in lines[2..^1])
 		{
-			string[] numbers = line.Trim().TrimEnd(',').Split(',');
-			Assert.Equal(15, numbers.Length);
-			foreach (string n in numbers) Assert.InRange(float.Parse(n, CultureInfo.InvariantCulture), 0f, 100f);
+			string[] vectors = line.Trim().TrimEnd(',').Split("),");
+			Assert.Equal(5, vectors.Length);
+			foreach (string v in vectors)
+			{
+				Assert.StartsWith("Vector3(", v);
+				string[] numbers = v.Substring(8).TrimEnd(')').Split(',');
+				Assert.Equal(3, numbers.Length);
+				foreach (string n in numbers) Assert.InRange(float.Parse(n, CultureInfo.InvariantCulture), 0f, 100f);
+			}
 		}
-		Assert.False(lines[^2].EndsWith(","));
+		Assert.EndsWith(")", lines[^2]);
 		Assert.Empty(Host.errors);
 	}
 
