@@ -146,6 +146,7 @@ public class CamScript : MonoBehaviour {
 		RenderTexture.active = help;
 		texLine.ReadPixels (rectF, 0, 0);
 		RenderTexture.active = null;
+		Destroy (help);
 		return texLine;
 	}
 	public static Texture2D GetActualLinePainting ()

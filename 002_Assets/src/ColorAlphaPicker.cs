@@ -42,7 +42,7 @@ public class ColorAlphaPicker : MonoBehaviour {
 			colors[line++] = new Color(val, val, val, 1.0f);
 			x += invWidth;
 		}
-		line=0;
+		line=textureLUTwidth;
 		y = invHeight;
 		while (y < 1.0001f)
 		{

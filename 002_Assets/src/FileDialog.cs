@@ -94,6 +94,11 @@ public class FileDialog : InfoBox {
 		if(!directoryInfo.Exists){
 			directoryInfo = new DirectoryInfo(Application.dataPath);
 		}
+		try{
+			directoryInfo.GetFileSystemInfos();
+		}catch(UnauthorizedAccessException){
+			return;
+		}
 		currentDirectory = directoryInfo;
 		
 		fileEntryList.Clear();

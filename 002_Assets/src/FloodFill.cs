@@ -44,5 +44,7 @@ public class FloodFill : MonoBehaviour {
 
 		fills.Apply ();
 		RenderTargetCopier.CopyTexturesNoBlending (fills, dst);
+		Destroy (lines);
+		Destroy (fills);
 	}
 }

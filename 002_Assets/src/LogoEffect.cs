@@ -18,8 +18,8 @@ public class LogoEffectVert
     {
         this.origPos = origPos;
         this.actualPos = new Vector3(origPos.x, origPos.y, origPos.z);
-        this.origRadius = this.actualRadius = Vector3.Magnitude(origPos + center);
-        this.origRad = this.actualRad = GeometrySupplier.VectorToRadian(origPos + center);
+        this.origRadius = this.actualRadius = Vector3.Magnitude(origPos);
+        this.origRad = this.actualRad = GeometrySupplier.VectorToRadian(origPos);
     }
 
     public Vector3 Update1()

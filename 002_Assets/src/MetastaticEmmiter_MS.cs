@@ -380,7 +380,7 @@ public class MetastaticPacmanEmmiter : MonoBehaviour
     // spawn one particle in spawn direction shared in cone shape
     public bool SpawnOneParticle(float timeOffset,float timeDeltaTime)
     {
-        if (numParticles + 1 >= maxNumParticles)
+        if (numParticles >= maxNumParticles)
         {
             return false;        
         }
@@ -680,9 +680,9 @@ public class MetastaticPacmanEmmiter : MonoBehaviour
             count = numPacmansOnSurface - PacmansOnSurfaceSollAmount;
 
             if (count > maxControlPacmans) count = maxControlPacmans;
-            for (i = count - 1; i >= 0; i--)
+            for (i = numParticles - 1; i >= 0 && count > 0; i--)
             {
-                KillParticle(i);
+                if (particles[i].state == ParticleStateX_MS.WOBBLING) { KillParticle(i); count--; }
             }
         }
     }

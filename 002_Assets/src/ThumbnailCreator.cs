@@ -67,11 +67,11 @@ public class ThumbnailCreator : MonoBehaviour {
 			}
 		}
 		Texture2D tex2;
-		if(alphaMaxBorder.x - alphaMinBorder.x <= 0 || alphaMaxBorder.y - alphaMinBorder.y <= 0){
+		if(alphaMaxBorder.x - alphaMinBorder.x < 0 || alphaMaxBorder.y - alphaMinBorder.y < 0){
 			tex2 = new Texture2D(1, 1, TextureFormat.ARGB32, false);
 			alphaMinBorder = Vector2.zero;
 		}else{
-			tex2 = new Texture2D((int)(alphaMaxBorder.x - alphaMinBorder.x), (int)(alphaMaxBorder.y - alphaMinBorder.y), TextureFormat.ARGB32, false);
+			tex2 = new Texture2D((int)(alphaMaxBorder.x - alphaMinBorder.x) + 1, (int)(alphaMaxBorder.y - alphaMinBorder.y) + 1, TextureFormat.ARGB32, false);
 		}
 		Color[] pixels2 = tex2.GetPixels();
 		for(int i = 0; i < tex2.height; i++){
@@ -90,6 +90,8 @@ public class ThumbnailCreator : MonoBehaviour {
         cam.targetTexture = null;
         cam.rect = oldRect;
         RenderTexture.active = null;
+        Destroy(rt);
+        Destroy(tex);
         cameraControl.SetActualValuesByEvent(storedCamValues);
 		cameraControl.CalculateCameraRotation();
 		

@@ -24,6 +24,27 @@ public class CoreServiceTests
 	}
 
 	[Fact]
+	public void ListenersMayRemoveAndAddListenersInADirectOrANestedDispatch()
+	{
+		Engine.Fresh();
+		List<string> calls = new List<string>();
+		System.Action<CoreEvent> first = null, second = null;
+		first = e => { calls.Add("first"); EventDispatcher.RemoveEventListener("playPause", first); EventDispatcher.DispatchEvent("restartScene"); };
+		second = e => { calls.Add("second"); EventDispatcher.RemoveEventListener("playPause", second); };
+		EventDispatcher.AddEventListener("playPause", first);
+		EventDispatcher.AddEventListener("playPause", second);
+		EventDispatcher.AddEventListener("restartScene", e => calls.Add("restart"));
+		EventDispatcher.DispatchEvent("playPause");
+		EventDispatcher.DispatchEvent("playPause");
+		Assert.Equal(new[] { "first", "restart", "second" }, calls);
+
+		EventDispatcher.AddEventListener("updateSizes", e => EventDispatcher.AddEventListener("updateSizes", f => calls.Add("added")));
+		EventDispatcher.DispatchEvent(new CoreEvent("updateSizes"));
+		EventDispatcher.DispatchEvent(new CoreEvent("updateSizes"));
+		Assert.Equal("added", calls[^1]);
+	}
+
+	[Fact]
 	public void SettingsAreSavedWhileRunningAndSurviveARestart()
 	{
 		Engine.Fresh();

@@ -355,4 +355,25 @@ public class GrowthSceneTests
 		Host.RunFrames(40);
 		Assert.False(Background.instance.renderer.enabled);
 	}
+
+	[Fact]
+	public void ASecondFlightTakesOverFromTheRunningOneAndEndsAtItsGoal()
+	{
+		Start();
+		CameraControl cam = CameraControl.instance;
+		CameraMovement first = new CameraMovement(2f);
+		first.SetGoalZoom(30f);
+		first.Play();
+		Host.RunFrames(30);
+		float zoom = cam.zoom;
+
+		CameraMovement second = new CameraMovement(1f);
+		second.SetGoalZoom(15f);
+		second.Play();
+		Host.Frame();
+		Assert.InRange(cam.zoom, 15f, zoom);
+		Host.RunFrames(150);
+		Assert.Equal(15f, cam.zoom);
+		Assert.False(cam.lockZoom);
+	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -19,5 +20,29 @@ public class HelperTests
 		Assert.InRange(points[3].x - curve[curve.Count - 1].x, 0f, 2.5f);
 		for (int i = 1; i < curve.Count; i++)
 			Assert.True(Vector2.Distance(curve[i - 1], curve[i]) < 5f, "gap at " + i);
+	}
+
+	[Fact]
+	public void VectorsReadBackFromTextUnderACommaDecimalLocale()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			Assert.Equal(new Vector3(1.5f, -2.25f, 3f), XMLSupplier.StringToVector3(XMLSupplier.Vector3ToString(new Vector3(1.5f, -2.25f, 3f))));
+			Assert.Equal(new Vector2(0.5f, 4f), XMLSupplier.StringToVector2(XMLSupplier.Vector2ToString(new Vector2(0.5f, 4f))));
+			Assert.Equal(new Vector3(1.5f, 2.5f, 3.5f), GeometrySupplier.FromString(default(Vector3), "(1.5, 2.5, 3.5)"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
+	public void FilePathOfANameWithoutAFolderIsEmpty()
+	{
+		Assert.Equal("data/sub", IOSupplier.GetFilePath("data/sub/file.txt"));
+		Assert.Equal(string.Empty, IOSupplier.GetFilePath("file.txt"));
 	}
 }

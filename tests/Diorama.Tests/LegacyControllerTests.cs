@@ -196,6 +196,7 @@ public class LegacyControllerTests
 		Host.RunFrames(420);
 
 		Assert.Equal(ApoptoseControll.STATES.LEERLAUF, control.state);
+		Assert.Equal(2f, control.uebergangsRootObject.GetComponentsInChildren<MegaPointCache>()[0].time);
 		Assert.True(control.wachstumsRootObject.GetComponentsInChildren<MeshRenderer>()[0].enabled);
 		Assert.True(control.kollagenLarge.renderer.enabled);
 		Assert.False(control.kollagenSmall.renderer.enabled);
@@ -306,6 +307,12 @@ public class LegacyControllerTests
 
 		Host.RunFrames(130);
 		Assert.True(c.isBlocked2);
+		ValueBuffer.doPause = true;
+		Host.Frame();
+		ValueBuffer.doPause = false;
+		Host.Frame();
+		Assert.False(c.isMoving2);
+		Assert.False(c.cellBlock2.GetComponentsInChildren<MegaPointCache>()[0].animated);
 		c.buffer.buffer = 90;
 		Host.RunFrames(2);
 		Assert.Equal(0, c.cancerLevel);

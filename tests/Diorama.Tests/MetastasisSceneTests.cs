@@ -170,6 +170,11 @@ public class MetastasisSceneTests
 		Assert.False(Get<MeshRenderer>("cancer_cell_trans_1").enabled);
 		Assert.False(Get<MeshRenderer>("cancer_cell_ani3_1").enabled);
 		Assert.True(MainInfoBox.instance.highlightResetButton);
+
+		Click("restart");
+		Host.RunFrames(3);
+		Assert.True(Get<MeshRenderer>("TransTo3CellToHide").enabled);
+		Assert.True(Get<MeshRenderer>("Ani3CellToHide").enabled);
 		Assert.Empty(Host.errors);
 	}
 

@@ -222,6 +222,13 @@ public class NavigationTests
 		Host.RunFrames(30);
 		Assert.False(GlobalControl.isPaused);
 		Assert.Equal(top, Drawn("background").y);
+
+		// the main info box of the next scene does not fade: it stands at its place from its first frames
+		MainInfoBox previous = MainInfoBox.instance;
+		Engine.Key(KeyCode.RightArrow);
+		for (int i = 0; i < 600 && (ReferenceEquals(previous, MainInfoBox.instance) || Of("MainInfoBox", "Box").Count == 0); i++) Host.Frame();
+		Host.Frame();
+		Assert.Equal(top, Of("MainInfoBox", "Box")[0].rect.Value.y);
 	}
 
 	[Fact]
@@ -271,6 +278,20 @@ public class NavigationTests
 		Settle();
 		Assert.Equal(DioramaInfo.SCENE_GROWTH, Application.loadedLevelName);
 		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void ASceneAloneInItsRowHasNoNeighbourToMoveTo()
+	{
+		Engine.Fresh();
+		DioramaInfo.sceneStructure = new SceneTermLink[,] {
+			{ Link(DioramaInfo.SCENE_GROWTH), null, null },
+			{ Link(DioramaInfo.SCENE_METASTASIS), null, Link(DioramaInfo.SCENE_APOPTOSIS) } };
+		Open();
+		Assert.False(SceneManager.MoveOneSceneRight());
+		Assert.False(SceneManager.MoveOneSceneLeft());
+		Host.Frame();
+		Assert.Equal(DioramaInfo.SCENE_GROWTH, Application.loadedLevelName);
 	}
 
 	[Fact]

@@ -96,4 +96,15 @@ public class TutorialTests
 		Assert.Equal(DioramaInfo.SCENE_ANGIOGINESIS, Application.loadedLevelName);
 		Assert.Empty(Host.errors);
 	}
+
+	[Fact]
+	public void LogoEffectMovesEachVertexAlikeWhereverTheLogoStands()
+	{
+		Engine.Fresh();
+		LogoEffect.effectStrength = 1f;
+		Vector3 vertex = new Vector3(1f, 0.5f, 0f);
+		Vector3 atOrigin = new LogoEffectVert(vertex, Vector3.zero).Update1();
+		Vector3 elsewhere = new LogoEffectVert(vertex, new Vector3(100f, 20f, 0f)).Update1();
+		Assert.True(Vector3.Distance(atOrigin, elsewhere) < 1e-4f, atOrigin + " / " + elsewhere);
+	}
 }

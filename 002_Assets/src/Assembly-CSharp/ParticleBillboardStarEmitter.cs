@@ -265,7 +265,7 @@ public class ParticleBillboardStarEmitter : MonoBehaviour {
 	}
 	
 	private bool SpawnOneParticle (float timeOffset) {
-		if (numParticles + 1 >= maxNumParticles) {
+		if (numParticles >= maxNumParticles) {
 			return false;
 		}
 		particle = particles[numParticles];
@@ -418,8 +418,8 @@ public class ParticleBillboardStarEmitter : MonoBehaviour {
 			if (count > maxControlPacmans) {
 				count = maxControlPacmans;
 			}
-			for (i = count - 1; i >= 0; i--) {
-				KillParticle(i);
+			for (i = numParticles - 1; i >= 0 && count > 0; i--) {
+				if (particles[i].state == ParticleState_S.WOBBLING) { KillParticle(i); count--; }
 			}
 		}
 	}

@@ -236,10 +236,10 @@ public class ControlMimounScript : MonoBehaviour {
 				dif2 += Time.time - pause2;
 				dif3 += Time.time - pause3;
 				
-				//der timer soll weiterlaufen
-				isMoving1=true;
-				isMoving2=true;
-				isMoving3=true;
+				//der timer soll weiterlaufen, außer bei blockierten Zellen
+				isMoving1=!isBlocked1;
+				isMoving2=!isBlocked2;
+				isMoving3=!isBlocked3;
 				
 				//setze Rausch/ Playzustand auf den davor
 				mn1.Animate = anim1;

@@ -38,11 +38,14 @@ public class EventDispatcher : MonoBehaviour
 
     public static void DispatchEvent(string eventName)
     {
+        bool outerDispatchActive = dispatchingActive;
         dispatchingActive = true;
-        eventListenersToRemove.Clear();
+        if (!outerDispatchActive) eventListenersToRemove.Clear();
 
         DispatchEvent(new CoreEvent(eventName));
 
+        // An outer dispatch deletes the stored ones when it is finished
+        if (outerDispatchActive) return;
         dispatchingActive = false;
 
         // Now delete stored one
@@ -58,7 +61,7 @@ public class EventDispatcher : MonoBehaviour
     {
         Debugger.LogMedium("Dispatching " + coreEvent + ": " + coreEvent.eventType);
 
-        foreach (EventListener eventListener in eventListeners)
+        foreach (EventListener eventListener in eventListeners.ToArray())
         {
             eventListener.Dispatch(coreEvent);
         }

@@ -191,7 +191,7 @@ public class SceneManager : MonoBehaviour
         int actualSearchNeighbour = (actualScenePositionX + 1) % DioramaInfo.sceneStructure.GetLength(1);
 
         int travelTimes = 0;
-        while (travelTimes < DioramaInfo.sceneStructure.GetLength(1))
+        while (travelTimes < DioramaInfo.sceneStructure.GetLength(1) - 1)
         {
             ++travelTimes;
             SceneTermLink newScene = DioramaInfo.sceneStructure[actualScenePositionY, actualSearchNeighbour];
@@ -213,7 +213,7 @@ public class SceneManager : MonoBehaviour
         int actualSearchNeighbour = (actualScenePositionX + DioramaInfo.sceneStructure.GetLength(1) - 1) % DioramaInfo.sceneStructure.GetLength(1);
 
         int travelTimes = 0;
-        while (travelTimes < DioramaInfo.sceneStructure.GetLength(1))
+        while (travelTimes < DioramaInfo.sceneStructure.GetLength(1) - 1)
         {
             ++travelTimes;
             SceneTermLink newScene = DioramaInfo.sceneStructure[actualScenePositionY, actualSearchNeighbour];

@@ -1,21 +1,22 @@
 using UnityEngine;
+using System.Globalization;
 
 public static class GeometrySupplier
 {
 	public static Vector2 FromString(this Vector2 vector, string value)
 	{
 		string[] vectorValues = value.Replace("(", string.Empty).Replace(")", string.Empty).Replace(" ", string.Empty).Split(',');
-		vector.x = float.Parse(vectorValues[0]);
-		vector.y = float.Parse(vectorValues[1]);
+		vector.x = float.Parse(vectorValues[0], CultureInfo.InvariantCulture);
+		vector.y = float.Parse(vectorValues[1], CultureInfo.InvariantCulture);
 		return vector;
 	}
 	
 	public static Vector3 FromString(this Vector3 vector, string value)
 	{
 		string[] vectorValues = value.Replace("(", string.Empty).Replace(")", string.Empty).Replace(" ", string.Empty).Split(',');
-		vector.x = float.Parse(vectorValues[0]);
-		vector.y = float.Parse(vectorValues[1]);
-		vector.z = float.Parse(vectorValues[2]);
+		vector.x = float.Parse(vectorValues[0], CultureInfo.InvariantCulture);
+		vector.y = float.Parse(vectorValues[1], CultureInfo.InvariantCulture);
+		vector.z = float.Parse(vectorValues[2], CultureInfo.InvariantCulture);
 		return vector;
 	}
 

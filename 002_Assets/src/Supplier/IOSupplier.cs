@@ -66,7 +66,7 @@ public class IOSupplier : MonoBehaviour {
 	public static string GetFilePath(string fileName)
 	{
 		int lastSlashPos = Mathf.Max(fileName.LastIndexOf("/"), fileName.LastIndexOf("\\"));
-		return fileName.Substring(0, lastSlashPos);
+		return fileName.Substring(0, Mathf.Max(lastSlashPos, 0));
 	}
 	
 	public static string CreateFilename(string newFilename, DirectoryInfo directoryInfo)

@@ -129,6 +129,11 @@ public class CameraMovement
     {
         initialized = true;
 
+        if (CameraMovement.instance != null && CameraMovement.instance != this)
+        {
+            CameraMovement.instance.Stop();
+        }
+
         if (CameraMovement.instance == null)
         {
             CameraMovement.instance = this;

@@ -471,7 +471,6 @@ public class CameraControl : EventDispatcher
 	public void SetCenterTransform(Transform centerTransform)
 	{
 		this.centerTransform = centerTransform;
-		oldCenterTransform = centerTransform;
 		if(centerTransform != null)
 		{
 			
@@ -501,6 +500,7 @@ public class CameraControl : EventDispatcher
 				zoomEndPosition = zoom;
 			}	
 		}
+		oldCenterTransform = centerTransform;
 	}
 	
 	public void LateUpdate()

@@ -195,6 +195,8 @@ public class ParticleSplineMissileEmitter : MonoBehaviour
 		}
 		timeDeltaTime = pausableTime - pausableTimeOld;
 	
+		EmitterTargetPos = EmitterTarget.position;
+		
 		if(pausableTime >= nextSpawnTime){
 			if(doSpawn){
 				for(i = numSimultanousSpawns-1; i >= 0; i--){
@@ -205,8 +207,6 @@ public class ParticleSplineMissileEmitter : MonoBehaviour
 		}
 		
 		particleBillboards.StartBillboardsFast(billboardWidth,billboardHeight,billboardRotCenterX,billboardRotCenterY);
-		
-		EmitterTargetPos = EmitterTarget.position;
 		
 		for(i = numParticles-1; i >= 0; i--){	
 			
@@ -240,7 +240,7 @@ public class ParticleSplineMissileEmitter : MonoBehaviour
 	}
 	
 	public void SpawnOneParticle(float timeOffset, float timeDeltaTime){
-		if(numParticles+1 >= maxNumParticles){
+		if(numParticles >= maxNumParticles){
 			return;
 		}
 		

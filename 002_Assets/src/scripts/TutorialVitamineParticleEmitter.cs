@@ -99,7 +99,7 @@ public class TutorialVitamineParticleEmitter : MonoBehaviour {
             lerp--;
             calcFromType = calcToType;
             calcFromEase = calcToEase;
-            int random = Random.Range(0,22);
+            int random = Random.Range(0,this.types.Length);
             type = this.types[random];
             ease = this.eases[random];
             calcToType = this.types[random];

@@ -99,7 +99,7 @@ public class VitamineBuilder : MonoBehaviour {
         actualTime+=Time.deltaTime;
         if (actualTime > Mathf.Lerp(4,1,TutorialSceneAnimation.sliderValue)) {
             actualTime = 0;
-            atoms[Random.Range(0,atoms.Length-1)].rigidbody.AddForce(new Vector3(Random.value*2-1, Random.value*2-1, Random.value*2-1)*Tutorial.instance.slider.sliderValue, ForceMode.Impulse);
+            atoms[Random.Range(0,atoms.Length)].rigidbody.AddForce(new Vector3(Random.value*2-1, Random.value*2-1, Random.value*2-1)*Tutorial.instance.slider.sliderValue, ForceMode.Impulse);
         }
         for (int i = 0; i < atoms.Length; i++)
         {

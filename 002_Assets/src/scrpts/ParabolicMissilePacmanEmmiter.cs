@@ -158,7 +158,7 @@ private Vector2[] uVTemplate = new Vector2[]{
 		}
 		else
 		{
-			spawnTransform = (Instantiate(new GameObject()) as GameObject).transform;
+			spawnTransform = new GameObject().transform;
 			spawnTransform.name = gameObject.name+".center";
 		}
 		
@@ -246,7 +246,7 @@ private Vector2[] uVTemplate = new Vector2[]{
 			print("Spawn: "+numParticles);
 		}
 
-		if(numParticles+1 >= maxNumParticles)
+		if(numParticles >= maxNumParticles)
 		{
 			return;
 		}

@@ -3,6 +3,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
 using System.Text;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -157,7 +158,7 @@ public class XMLSupplier
 		
 		float[] floatArray = new float[ length ];
 		for( int i=0; i < length; i++ ) {
-			if( ! float.TryParse( array[i], out floatArray[i] ) ) {
+			if( ! float.TryParse( array[i], NumberStyles.Float, CultureInfo.InvariantCulture, out floatArray[i] ) ) {
 				Debugger.LogWarningMedium( "string '" + array[i] + "' could not be parsed as float" );
 			}
 		}
@@ -184,7 +185,7 @@ public class XMLSupplier
 	//VECTOR2
 	
 	public static string Vector2ToString( Vector2 vector ) {
-		return "" + vector.x + "," + vector.y;
+		return vector.x.ToString( CultureInfo.InvariantCulture ) + "," + vector.y.ToString( CultureInfo.InvariantCulture );
 	}
 	
 	public static Vector2 StringToVector2( string vectorString ) {
@@ -200,7 +201,7 @@ public class XMLSupplier
 	//VECTOR3	
 	
 	public static string Vector3ToString( Vector3 vector ) {
-		return "" + vector.x + "," + vector.y + "," + vector.z;
+		return vector.x.ToString( CultureInfo.InvariantCulture ) + "," + vector.y.ToString( CultureInfo.InvariantCulture ) + "," + vector.z.ToString( CultureInfo.InvariantCulture );
 	}
 	
 	public static Vector3 StringToVector3( string vectorString ) {

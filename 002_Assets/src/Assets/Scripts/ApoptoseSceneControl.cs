@@ -71,6 +71,14 @@ public class ApoptoseSceneControl : MetastaseSceneControl {
 		CancerCell.ResetCancerCells(cancerCellsTransTo3);
 		
 		CancerCell.DeActivateCancerCellsRenderer(cancerCellsAni3);
+		foreach (GameObject go in transTo3CellsToHide)
+		{
+			go.renderer.enabled = true;
+		}
+		foreach (GameObject go in ani3CellsToHide)
+		{
+			go.renderer.enabled = true;
+		}
 		
 		cellGrowthState = CELL_GROWTH_STATES.RESET;
 		cellAnimationSpeed = 1;

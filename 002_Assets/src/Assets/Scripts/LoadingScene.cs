@@ -91,7 +91,7 @@ public class LoadingScene : TextObject
 		{
 			VersionEntries versionEntries = XMLSupplier.DeserializeObject(xmlText.text,typeof(VersionEntries)) as VersionEntries;
 
-			foreach(VersionEntry versionEntry in versionEntries.entries)
+			if(versionEntries != null) foreach(VersionEntry versionEntry in versionEntries.entries)
 			{
 				if(versionEntry.id == "cancer" && versionEntry.version != "2.3" && CheckNewVersion(versionEntry.version))
 				{
@@ -124,6 +124,7 @@ public class LoadingScene : TextObject
 		int newVersionCounter = 0;
 		for(int i=0; i<oldVersionValues.Length; i++)
 		{
+			if(newVersionValues[i] != oldVersionValues[i]) return newVersionValues[i] > oldVersionValues[i];
 			oldVersionCounter += oldVersionValues[i];
 			oldVersionCounter *= 10;
 			newVersionCounter += newVersionValues[i];

@@ -381,9 +381,9 @@ public class ParabolicPacmanEmmiter : MonoBehaviour
             if(count > maxControlPacmans)
                 count = maxControlPacmans;
             
-            for(i = count-1; i >= 0; i--)
+            for(i = numParticles-1; i >= 0 && count > 0; i--)
             {
-                KillParticle(i);
+                if(particles[i].state == ParticleStateX_PAP.WOBBLING) { KillParticle(i); count--; }
             }
         }
     }
@@ -392,7 +392,7 @@ public class ParabolicPacmanEmmiter : MonoBehaviour
 
 	public bool SpawnOneParticle(float timeOffset, float timeDeltaTime)
     {
-        if(numParticles+1 >= maxNumParticles)
+        if(numParticles >= maxNumParticles)
         {
             return false;
         }

@@ -1007,6 +1007,7 @@ public class ControlWanderZelle : EventDispatcher {
 			if(OnExitState(sm, trueTime))
 			{
 				intermezzoEnabled = false;
+				intermezzoAlreadyShown = true;
 
 				EnableMarkerObjectDelayed(true, 1f);
 
@@ -1801,7 +1802,7 @@ public class ControlWanderZelle : EventDispatcher {
 	{
 		showMarkerEnableDelayedRequest = true;
 		showMarkerEnableDelayedRequestBool = enable;
-		showMarkerEnableDelayedTime = time;
+		showMarkerEnableDelayedTime = pausableTime + time;
 	}
 	
 	private void HandleEnableMarkerObjectDelayed()

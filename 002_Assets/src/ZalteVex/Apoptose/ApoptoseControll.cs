@@ -427,7 +427,7 @@ public class ApoptoseControll : MonoBehaviour {
 			}
 			for(i = 0; i < uebergangsObjekteLength; i++)
 			{
-				uebergangsObjekte[i].SetTime(animationTime);
+				uebergangsObjekte[i].SetTime(state == STATES.ZELL_UEBERGANG ? animationTime : uebergangsAnimDuration);
 			}
 			break;
 

@@ -311,7 +311,7 @@ public class NaehrstoffeEmitter : MonoBehaviour
     //------------------------------------------------------
     public void SpawnOneParticle(float timeOffset)
     {
-        if (numParticles + 1 >= maxNumParticles) return;
+        if (numParticles >= maxNumParticles) return;
 
         //get a particle for recycling
         particle = particles[numParticles];

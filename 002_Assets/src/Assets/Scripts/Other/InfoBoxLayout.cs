@@ -252,7 +252,9 @@ public class InfoBoxLayout : MonoBehaviour {
 			GUILayout.Height( icon.height )
 			)
 		) {
-			EventDispatcher.DispatchEvent( eventName );
+			if (UserInputInfo.scrollingContentClickable) {
+				EventDispatcher.DispatchEvent( eventName );
+			}
 		}
 
 		if (describingText != string.Empty) {

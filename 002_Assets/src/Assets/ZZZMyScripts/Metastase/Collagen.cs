@@ -192,7 +192,7 @@ public class Collagen
                 if (deformTime >= 1.0f)
                 {
                     deformTime = 1.0f;
-                    state = COLLAPSE_STATES.COLLAPSE;
+                    state = COLLAPSE_STATES.DELAY_FOR_COLLAPSE;
                     collapsePreDelay = 0.5f;
                     collapseTime = 0.0f;
 

@@ -174,6 +174,7 @@ public class MetastaseSceneControl : SceneController
                 if (!apoptosis) 
                 {
                     apoptosis = true;
+                    cappilaryReverseAnimationSpeed = 0.0f;
                     NaehrstoffeZuKappilaren.emittersActive = true;
                     GameObject.Find("Emmiter").SendMessage("SetDoSpawn", false);
                     appoptosisActiveIVar.SetBoolean(true);

@@ -284,6 +284,7 @@ public class InfoBox : GUITextObject
 	
 	public virtual void SetOptions( int layerIndex, bool activateFading, bool setGlobalPause, bool sizeChangable, bool dragable, bool closeIcon, bool minimizeIcon, bool maximizeIcon, bool showPanel, bool scrollable )
 	{
+		this.activateFading = activateFading;
 		this.setGlobalPause = setGlobalPause;
 		
 		if( setGlobalPause )
@@ -602,6 +603,11 @@ public class InfoBox : GUITextObject
 			}
 			
 			fadePercent = TransitionCS.Calc( 3, 0, actualFadeTime / fadeDuration );
+		}
+		else
+		{
+			fadeIn = false;
+			fadePercent = 1;
 		}
 
 		if( maximizeOld != _maximize )

@@ -154,6 +154,10 @@ public class SendMail : InfoBox
 		Debug.Log ("creating pic");
 		WWW w = new WWW ("http://mailer.example/bodyxqmailer/img.php", form);
 		yield return w;
+		if (w.error != null) {
+			SendingFailed (w.error);
+			yield break;
+		}
 		try {
 			Debug.Log (w.text);
 		} catch (System.Exception e) {
@@ -199,8 +203,20 @@ public class SendMail : InfoBox
 
 		WWW mailing = new WWW (mail, form2);
 		yield return mailing;
+		if (mailing.error != null) {
+			SendingFailed (mailing.error);
+			yield break;
+		}
 		tex = null;
 		Debug.Log (mailing.text);
 		Close ();
+	}
+
+	private void SendingFailed (string error)
+	{
+		Debug.Log (error);
+		sending = false;
+		closeIcon.visable = true;
+		errorMessage = SystemTerm._error;
 	}
 }

@@ -309,6 +309,10 @@ public class AngioSceneControl : SceneController {
 				ZellWachstum();
 				break;
 			case STATES.ALIGN_NET:
+				if (pauseScene)
+				{
+					break;
+				}
 				float dif = Mathf.Abs(alignNetEnd-alignNetStart);
 				alignNetTime = Mathf.Min(alignNetTime+Time.deltaTime, dif);
 				if(alignNetTime == dif)

@@ -47,7 +47,7 @@ public class ValueSlider:Widget {
         plusMinusWidth = (showPlusMinus)?rect.height:0;
         float scaleMod = (Layout.userFontSizeExtraMultiplicator - 1.0f) * 0.5f + 1.0f;
         thumbRect = new Rect(sliderRect.x + ((sliderRect.width - (sliderRect.height * scaleMod)) * (sliderValue - sliderValueMin) / (sliderValueMax - sliderValueMin)), sliderRect.y, sliderRect.height * scaleMod, sliderRect.height * scaleMod);
-        thumbRect.y -= (thumbRect.height * scaleMod - thumbRect.height) * 0.5f;
+        thumbRect.y -= (thumbRect.height - sliderRect.height) * 0.5f;
         if (!disabled && fadingPercent == 1.0f) {
             if (!UserInteraction.areTherePrivileges || privilegeOverride) thumbRect.x = dragger.UpdatePosition(thumbRect, new Rect(sliderBackgroundRect.x, thumbRect.y, sliderBackgroundRect.width, thumbRect.height)).x;
         }

@@ -120,7 +120,7 @@ public class SocialLinkControl : MonoBehaviour
 		LanguageTerm languageTerm = MainInfoBox.instance.languageTerm;
 		string infoBoxFirstParagraph = string.Empty;
 
-		if (languageTerm.sceneRelatedContent.paragraphs != null)
+		if (languageTerm.sceneRelatedContent.paragraphs != null && languageTerm.sceneRelatedContent.paragraphs.Length > 0)
 		{
 			infoBoxFirstParagraph = languageTerm.sceneRelatedContent.paragraphs[0].text;
 		}

@@ -156,7 +156,7 @@ public class UserInputInfo : MonoBehaviour
 		
 		scrollingContentClickable = true;
 		
-		this.oldPosition = this.position = GlobalControl.isMobile? touchPosition0 : mousePosition;
+		this.oldPosition = this.position = GlobalControl.isMobile? (Vector3)touchPosition0 : mousePosition;
 		this.scroll = this.oldScroll = this.origScroll = new Vector3(-mousePosition.x, mousePosition.y, 0);
 		
 		if(GlobalControl.isMobile)
@@ -479,6 +479,12 @@ public class UserInputInfo : MonoBehaviour
 						else 
 							if(!SceneManager.ZoomInOneDetailLevel())
 								BlendingTextMessage.SetTextMessage(SystemTerm._no_deeper_level);
+							else
+							{
+								cameraFOV = 60;
+								secondFingerPressed = false;
+								Reset();
+							}
 					}
 					else if(newRadius - threePointRadius<-3*Layout.screenFontRatio)
 					{
@@ -495,6 +501,12 @@ public class UserInputInfo : MonoBehaviour
 						else 
 							if(!SceneManager.ZoomOutOneDetailLevel())
 								BlendingTextMessage.SetTextMessage(SystemTerm._no_higher_level);
+							else
+							{
+								cameraFOV = 60;
+								secondFingerPressed = false;
+								Reset();
+							}
 					}
 				}
 			} else {

@@ -49,7 +49,7 @@ public class LanguageTerm
 				Debugger.LogMedium("Core-term has no content; sceneRelatedContent set to emptyContent");
 			}
 		}else{
-			sceneRelatedContent = GetContent("cancer", SceneManager.actualScene);
+			sceneRelatedContent = GetContent(DioramaInfo.dioramaName, SceneManager.actualScene);
 			if(sceneRelatedContent == LanguageTermContent.emptyContent){
 				Debugger.LogMedium("sceneRelatedContent set to emptyContent");// because there are not in every scene the same contents
 			}
@@ -177,6 +177,7 @@ public class LanguageTerm
 		title = clone.title;
 		isCoreTerm = clone.isCoreTerm;
 		needsEditing = clone.needsEditing;
+		titleNeedsEditing = clone.titleNeedsEditing;
 		contents = clone.contents;
 		IdentifySceneRelatedContent();
 	}

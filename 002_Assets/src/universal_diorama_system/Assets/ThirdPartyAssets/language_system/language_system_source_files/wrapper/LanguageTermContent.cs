@@ -18,7 +18,7 @@ public class LanguageTermContent
 		if(paragraphs != null){
 			if(Language.actualLanguage.name == Language.ENGLISH){
 				foreach (LanguageParagraph paragraph in paragraphs) {
-					if(paragraph.text.StartsWith("#")) needsEditing = true;
+					if(paragraph.text != null && paragraph.text.StartsWith("#")) needsEditing = true;
 				}
 				if(!published) needsEditing = true;
 			}else foreach (LanguageParagraph paragraph in paragraphs) {
@@ -64,14 +64,14 @@ public class LanguageTermContent
 		bool added = false;
 		if(appearances == null) appearances = new LanguageTermAppearance[0];
 		foreach (LanguageTermAppearance appearance in appearances) {
-			if(appearance.diorama == "cancer"){
+			if(appearance.diorama == DioramaInfo.dioramaName){
 				added = true;
 				appearance.AddScene(SceneManager.actualScene);
 			}
 		}
 		if(!added){
 			Array.Resize(ref appearances, appearances.Length + 1);
-			appearances[appearances.Length - 1] = new LanguageTermAppearance(){diorama = "cancer", scenes = new string[]{SceneManager.actualScene}};
+			appearances[appearances.Length - 1] = new LanguageTermAppearance(){diorama = DioramaInfo.dioramaName, scenes = new string[]{SceneManager.actualScene}};
 		}
 	}
 

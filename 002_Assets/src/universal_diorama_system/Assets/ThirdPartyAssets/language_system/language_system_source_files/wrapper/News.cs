@@ -13,7 +13,7 @@ public class News {
 		if(relevance != null){
 			string[] relevantScenes = relevance.Split(',');
 			foreach(string scene in relevantScenes){
-				if(scene == "all" || scene == "cancer"){
+				if(scene == "all" || scene == DioramaInfo.dioramaName){
 					return true;
 				}
 			}

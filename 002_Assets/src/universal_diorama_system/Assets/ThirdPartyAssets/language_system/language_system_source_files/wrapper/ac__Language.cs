@@ -39,6 +39,7 @@ public class Language
 		DUTCH,
 		POLISH,
 		RUSSIAN,
+		UKRAINIAN,
 		ROMANIAN,
 		TURKISH
 	};
