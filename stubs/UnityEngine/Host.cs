@@ -47,7 +47,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			GUI.Reset();
-			resourcesRoot = Setting("UNITY_RESOURCES", FindUp("002_Assets/Resources"));
+			resourcesRoot = Setting("UNITY_RESOURCES", FindUp("Assets/Resources"));
 			webRoot = Setting("UNITY_WEB_ROOT", FindUp("stubs/web"));
 			string home = Path.Combine(Path.GetTempPath(), "diorama-player");
 			playerPrefsPath = Setting("UNITY_PLAYERPREFS", Path.Combine(home, "playerprefs.json"));
