@@ -1,8 +1,5 @@
 using System;
-using UnityEngine.Networking;
 using UnityEngine;
-using UnityEngine.Events;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class WriteDataToTexFile : MonoBehaviour
@@ -15,39 +12,35 @@ public virtual void Start() {
 public virtual void CreateAttractors() {
 	var precalcAttractors = new Vector3[100];
 	{
-		var i = (int)0;
+		var i = 0;
 		while (i < 100) {
-			precalcAttractors[i] = new Vector3(UnityEngine.Random.Range((float)0, (float)100), UnityEngine.Random.Range((float)0, (float)100), UnityEngine.Random.Range((float)0, (float)100));
+			precalcAttractors[i] = new Vector3(UnityEngine.Random.Range(0f, 100f), UnityEngine.Random.Range(0f, 100f), UnityEngine.Random.Range(0f, 100f));
 			++i;
 		}
 	}
 	var outputFile = "PreCalc.txt";
-	var path = Application.dataPath.Substring((int)0, (int)Application.dataPath.LastIndexOf((string)"/")) + "/PreCalcData";
+	var path = Application.dataPath.Substring(0, Application.dataPath.LastIndexOf("/")) + "/PreCalcData";
 	if (!System.IO.Directory.Exists(path)) {
 		System.IO.Directory.CreateDirectory(path);
 	}
 	System.IO.TextWriter output = new System.IO.StreamWriter(path + "/" + outputFile);
-	var totPreCalcAtrractors = (int)0;
-	var nAttractorsPerLine = (int)0;
-	var nAttractorsInLine = (int)0;
-	var preCalcStr = (string)null;
-	totPreCalcAtrractors = (int)100;
-	nAttractorsPerLine = (int)5;
-	nAttractorsInLine = (int)0;
-	preCalcStr = "\t";
+	var totPreCalcAtrractors = 100;
+	var nAttractorsPerLine = 5;
+	var nAttractorsInLine = 0;
+	var preCalcStr = "\t";
 	output.WriteLine("var data : Vector3[] = ");
 	output.WriteLine("[");
 	{
-		var i = (int)0;
+		var i = 0;
 		while (i < totPreCalcAtrractors) {
 			preCalcStr = preCalcStr + "Vector3(" + precalcAttractors[i].x + "," + precalcAttractors[i].y + "," + precalcAttractors[i].z + ")";
-			if (i != totPreCalcAtrractors - (int)1)
+			if (i != totPreCalcAtrractors - 1)
 				preCalcStr = preCalcStr + ",";
 			nAttractorsInLine++;
 			if (nAttractorsInLine == nAttractorsPerLine) {
 				output.WriteLine(preCalcStr);
 				preCalcStr = "\t";
-				nAttractorsInLine = (int)0;
+				nAttractorsInLine = 0;
 			}
 			++i;
 		}

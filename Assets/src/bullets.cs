@@ -1,6 +1,4 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class bullets : UnityEngine.MonoBehaviour
