@@ -21,7 +21,7 @@ public class HelpTrail : MonoBehaviour
         if (outside)
         {
             float angle = Random.Range(-20f, 20f);
-            radius = Mathf.Lerp(0.9f, 1.1f, TransitionCS.Calc(2, 1, Mathf.Abs(angle) / 20)) * (Random.value < 0.5f ? 1f : -1);
+            radius = Mathf.Lerp(0.9f, 1.1f, TransitionCS.Calc(TransitionCS.TYPES.quad, 1, Mathf.Abs(angle) / 20)) * (Random.value < 0.5f ? 1f : -1);
             trail.localPosition = new Vector3(radius, 0, 0);
             transform.position = new Vector3(Mathf.Cos(angle * Mathf.Deg2Rad) * radius, Mathf.Sin(angle * Mathf.Deg2Rad) * radius);
             rotationVector = Vector3.up * 500;

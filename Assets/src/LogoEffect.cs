@@ -24,8 +24,8 @@ public class LogoEffectVert
 
     public Vector3 Update1()
     {
-        i0 = TransitionCS.Calc(10, 0, (Mathf.Sin(TutorialSceneAnimation.time + origRadius * 0.1f) + 1) * 0.5f);
-        i1 = TransitionCS.Calc(3, 1, (Mathf.Sin(TutorialSceneAnimation.time * 0.7f + origRadius * 0.05f) + 1) * 0.5f);
+        i0 = TransitionCS.Calc(TransitionCS.TYPES.back, 0, (Mathf.Sin(TutorialSceneAnimation.time + origRadius * 0.1f) + 1) * 0.5f);
+        i1 = TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, (Mathf.Sin(TutorialSceneAnimation.time * 0.7f + origRadius * 0.05f) + 1) * 0.5f);
         actualRad = origRad + (i0 * 2 - 1) + (i1 * 2 - 1);
         actualRadius = origRadius + Mathf.Sin(actualPos.y + TutorialSceneAnimation.time) * 0.5f;
         actualPos.z = origPos.z;

@@ -235,7 +235,7 @@ public class CameraMovement
                 if (currentMoveToSplineTime < moveToSplineDuration)
                 {
                     float timeMultiDirect = currentMoveToSplineTime / moveToSplineDuration;
-                    float timeMultiDelayed = TransitionCS.Calc(6, 2, timeMultiDirect);
+                    float timeMultiDelayed = TransitionCS.Calc(TransitionCS.TYPES.sine, 2, timeMultiDirect);
 
                     goalRotation = spline.GetOrientationOnSpline(0f).eulerAngles;
                     this.startRotation = GeometrySupplier.ModToNearestEuler(this.startRotation, goalRotation);

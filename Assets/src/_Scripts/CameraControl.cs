@@ -647,7 +647,7 @@ public class CameraControl : EventDispatcher
 			resetRotationActualTime = Mathf.Min(resetRotationActualTime + Time.deltaTime / Time.timeScale, resetRotationDuration);
 			if(resetRotationActualTime == resetRotationDuration) resetRotation = false;
 			
-			sourceDummyTransform.eulerAngles = Vector3.Lerp(oldRotation, new Vector3(0,oldRotation.y,0), TransitionCS.Calc(3,0,resetRotationActualTime / resetRotationDuration));
+			sourceDummyTransform.eulerAngles = Vector3.Lerp(oldRotation, new Vector3(0,oldRotation.y,0), TransitionCS.Calc(TransitionCS.TYPES.cubic,0,resetRotationActualTime / resetRotationDuration));
 		}
 		else if(cameraType == CoreCameraType.AROUND_CENTER_FREE)
 		{

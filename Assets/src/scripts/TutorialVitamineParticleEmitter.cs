@@ -105,7 +105,7 @@ public class TutorialVitamineParticleEmitter : MonoBehaviour {
             calcToType = this.types[random];
             calcToEase = this.eases[random];
         }
-        calcLerp = TransitionCS.Calc(3, 2, lerp);
+        calcLerp = TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, lerp);
         Particle[] particles = new Particle[count];
         for (int i = 0; i < count; i++)
         {

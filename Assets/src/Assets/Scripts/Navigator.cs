@@ -172,7 +172,7 @@ public class Navigator : GUITextObject
 		else
 		{
 			logInTime = Mathf.Min(logInTime + Time.deltaTime/Time.timeScale,logInDuration);
-			mainPos = logInStartPosition + (logInEndPosition-logInStartPosition)*TransitionCS.Calc(3,0,logInTime/logInDuration);
+			mainPos = logInStartPosition + (logInEndPosition-logInStartPosition)*TransitionCS.Calc(TransitionCS.TYPES.cubic,0,logInTime/logInDuration);
 		}
 		
 		if(mainPos % 1.0f == 0.0f && !mouseDown)
@@ -219,16 +219,16 @@ public class Navigator : GUITextObject
 			if(absRelPos < 1.0f)
 			{
 				if(relPos < 0.0f)
-					scalePoint = new Vector2(xPositionOnScreen + TransitionCS.Calc(1,0,absRelPos)*roundDistance,bounds.center.y);
+					scalePoint = new Vector2(xPositionOnScreen + TransitionCS.Calc(TransitionCS.TYPES.linear,0,absRelPos)*roundDistance,bounds.center.y);
 				else
-					scalePoint = new Vector2(xPositionOnScreen - TransitionCS.Calc(1,0,absRelPos)*roundDistance,bounds.center.y);
+					scalePoint = new Vector2(xPositionOnScreen - TransitionCS.Calc(TransitionCS.TYPES.linear,0,absRelPos)*roundDistance,bounds.center.y);
 			}
 			else if(relPos < 0.0f)
 				scalePoint = new Vector2(xPositionOnScreen + roundDistance*0.5f - (relPos - 1.0f)*roundDistance*0.25f,bounds.center.y);
 			else
 				scalePoint = new Vector2(xPositionOnScreen - roundDistance*0.5f - (relPos + 1.0f)*roundDistance*0.25f,bounds.center.y);
 			
-			float scale = absRelPos >= 1.0f ? 0.4f : 1.0f - TransitionCS.Calc(2,2,absRelPos)*0.6f;
+			float scale = absRelPos >= 1.0f ? 0.4f : 1.0f - TransitionCS.Calc(TransitionCS.TYPES.quad,2,absRelPos)*0.6f;
 			GUIUtility.ScaleAroundPivot(Vector2.one*scale,scalePoint);
 
 			GUI.Label(new Rect(xPositionOnScreen - relPos*roundDistance,bounds.yMin,0.0f,bounds.height),sceneTermLinks[i].term.title,textStyle);

@@ -875,7 +875,7 @@ public class ControlWanderZelle : EventDispatcher {
                 movement.SetGoalCenter(new Vector3(-2.866533f, 3.607337f, -2.646598f));
                 movement.SetGoalDrag(new Vector2(-2.866533f, 3.607337f));
                 movement.SetGoalZoom(4.25f);
-                movement.SetAnimationParams(2, 2, 0);
+                movement.SetAnimationParams(TransitionCS.TYPES.quad, 2, 0);
                 movement.Init();
             }
             

@@ -516,8 +516,8 @@ public class Tutorial : MonoBehaviour
 			
 			if(introTime < introDuration*0.3f)
 			{
-				introCamRadius = Mathf.Lerp(5.25f, 2.25f, TransitionCS.Calc(4, 1, introTime / (introDuration*0.3f)));
-				introCamRad = Mathf.Lerp(Mathf.PI, 2*Mathf.PI, TransitionCS.Calc(4, 1, introTime / (introDuration*0.3f)));
+				introCamRadius = Mathf.Lerp(5.25f, 2.25f, TransitionCS.Calc(TransitionCS.TYPES.quart, 1, introTime / (introDuration*0.3f)));
+				introCamRad = Mathf.Lerp(Mathf.PI, 2*Mathf.PI, TransitionCS.Calc(TransitionCS.TYPES.quart, 1, introTime / (introDuration*0.3f)));
 			}
 			else
 			{
@@ -525,18 +525,18 @@ public class Tutorial : MonoBehaviour
 			
 				if(introTime < introDuration*0.8f)
 				{
-					introCamRad = Mathf.Lerp(0, 1.5f*Mathf.PI, TransitionCS.Calc(2, 0, (introTime - introDuration*0.3f) / (introDuration*0.5f)));
+					introCamRad = Mathf.Lerp(0, 1.5f*Mathf.PI, TransitionCS.Calc(TransitionCS.TYPES.quad, 0, (introTime - introDuration*0.3f) / (introDuration*0.5f)));
 				}
 				
 				if(introTime < introDuration*0.575f)
 				{
-					introCamRadius = Mathf.Lerp(2.25f, 0.5f, TransitionCS.Calc(3, 0, (introTime - introDuration*0.3f) / (introDuration*0.275f)));
+					introCamRadius = Mathf.Lerp(2.25f, 0.5f, TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, (introTime - introDuration*0.3f) / (introDuration*0.275f)));
 				}
 				else
 				{
-					introCamRadius = Mathf.Lerp(0.5f, 18f, TransitionCS.Calc(4, 2, (introTime - introDuration*0.575f) / (introDuration*0.425f)));				
+					introCamRadius = Mathf.Lerp(0.5f, 18f, TransitionCS.Calc(TransitionCS.TYPES.quart, 2, (introTime - introDuration*0.575f) / (introDuration*0.425f)));				
 				
-					slider.sliderValue = Mathf.Lerp(0, 0.2f, TransitionCS.Calc(4, 2, (introTime - introDuration*0.575f) / (introDuration*0.425f)));				
+					slider.sliderValue = Mathf.Lerp(0, 0.2f, TransitionCS.Calc(TransitionCS.TYPES.quart, 2, (introTime - introDuration*0.575f) / (introDuration*0.425f)));				
 				}
 			}
 			
@@ -544,9 +544,9 @@ public class Tutorial : MonoBehaviour
 			CameraControl.instance.transform.LookAt(Vector3.zero);
 			
 			if(introTime < introDuration*0.5f)
-				CameraControl.instance.transform.eulerAngles = new Vector3(CameraControl.instance.transform.eulerAngles.x, CameraControl.instance.transform.eulerAngles.y, TransitionCS.Calc(7, 1, introTime / (introDuration*0.5f)) * 180);
+				CameraControl.instance.transform.eulerAngles = new Vector3(CameraControl.instance.transform.eulerAngles.x, CameraControl.instance.transform.eulerAngles.y, TransitionCS.Calc(TransitionCS.TYPES.expo, 1, introTime / (introDuration*0.5f)) * 180);
 			else
-				CameraControl.instance.transform.eulerAngles = new Vector3(CameraControl.instance.transform.eulerAngles.x, CameraControl.instance.transform.eulerAngles.y, TransitionCS.Calc(4, 0, (introTime - 0.5f*introDuration) / (introDuration*0.5f)) * 180 + 180);
+				CameraControl.instance.transform.eulerAngles = new Vector3(CameraControl.instance.transform.eulerAngles.x, CameraControl.instance.transform.eulerAngles.y, TransitionCS.Calc(TransitionCS.TYPES.quart, 0, (introTime - 0.5f*introDuration) / (introDuration*0.5f)) * 180 + 180);
 			
 			if(introTime >= introDuration)
 			{
@@ -700,7 +700,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						markerToClick.GetBounds().center,
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);				
 					
 					if(animationTime >= 1)
@@ -736,7 +736,7 @@ public class Tutorial : MonoBehaviour
 					(
 						lastClickPosition,
 						new Vector2(Screen.width * 0.15f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -770,7 +770,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.15f, Navigator.instance.GetBounds().center.y),
 						switcherInformation.rect.center,
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -808,7 +808,7 @@ public class Tutorial : MonoBehaviour
 					(
 						switcherInformation.rect.center,
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -831,7 +831,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						markerToClick.GetBounds().center,
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);		
 					
 					if(animationTime >= 1)
@@ -867,7 +867,7 @@ public class Tutorial : MonoBehaviour
 					(
 						lastClickPosition,
 						new Vector2(Screen.width * 0.15f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -901,7 +901,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.15f, Navigator.instance.GetBounds().center.y),
 						switcherInformation.rect.center,
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -939,7 +939,7 @@ public class Tutorial : MonoBehaviour
 					(
 						switcherInformation.rect.center,
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -965,7 +965,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.2f, Screen.height * 0.5f),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -989,7 +989,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.2f, Screen.height * 0.5f),
 						new Vector2(Screen.width * 0.5f, Screen.height * 0.5f),
-						TransitionCS.Calc(3, 1, animationTime * 2)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime * 2)
 					);
 					
 					if(animationTime >= 0.5f)
@@ -1012,7 +1012,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.5f, Screen.height * 0.5f),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1035,7 +1035,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.2f, Screen.height * 0.5f),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1059,7 +1059,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.2f, Screen.height * 0.5f),
 						new Vector2(Screen.width * 0.5f, Screen.height * 0.5f),
-						TransitionCS.Calc(3, 1, animationTime * 2)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime * 2)
 					);
 					
 					if(animationTime >= 0.5f)
@@ -1082,7 +1082,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.5f, Screen.height * 0.5f),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1109,14 +1109,14 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.45f, Screen.height * 0.55f),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					touchPosition1 = Vector2.Lerp
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.55f, Screen.height * 0.45f),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1140,14 +1140,14 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.45f, Screen.height * 0.55f),
 						new Vector2(Screen.width * 0.3f, Screen.height * 0.7f),
-						TransitionCS.Calc(3, 2, animationTime * 0.5f, 2)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime * 0.5f, 2)
 					);
 					
 					touchPosition1 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.55f, Screen.height * 0.45f),
 						new Vector2(Screen.width * 0.7f, Screen.height * 0.3f),
-						TransitionCS.Calc(3, 2, animationTime * 0.5f, 2)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime * 0.5f, 2)
 					);
 					
 					if(animationTime >= 2)
@@ -1171,14 +1171,14 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.45f, Screen.height * 0.55f),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)
 					);
 					
 					touchPosition1 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.55f, Screen.height * 0.45f),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1203,7 +1203,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.35f, Screen.height * 0.5f),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1229,7 +1229,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.35f, Screen.height * 0.5f),
 						new Vector2(Screen.width * 0.65f, Screen.height * 0.5f),
-						TransitionCS.Calc(3, 2, animationTime * 0.5f, 2)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime * 0.5f, 2)
 					);
 					
 					if(animationTime >= 2)
@@ -1255,7 +1255,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.35f, Screen.height * 0.5f),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1281,14 +1281,14 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.47f, Screen.height * 0.5f),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					touchPosition1 = Vector2.Lerp
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.53f, Screen.height * 0.5f),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1309,7 +1309,7 @@ public class Tutorial : MonoBehaviour
 					
 				case 2:
 				
-					float aalpha = TransitionCS.Calc(3, 2, animationTime * 0.5f) * 2;
+					float aalpha = TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime * 0.5f) * 2;
 					
 					touchPosition0 = new Vector2(Mathf.Cos(aalpha * Mathf.PI) * Screen.width * 0.125f + Screen.width * 0.345f, Mathf.Sin(aalpha * Mathf.PI) * Screen.height * 0.125f + Screen.height * 0.5f); 
 					touchPosition1 = new Vector2(touchPosition0.x + Screen.width * 0.06f, touchPosition0.y);
@@ -1335,14 +1335,14 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.47f, Screen.height * 0.5f),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)
 					);
 					
 					touchPosition1 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.53f, Screen.height * 0.5f),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1368,7 +1368,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.5f),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1391,7 +1391,7 @@ public class Tutorial : MonoBehaviour
 					
 				case 2:
 					
-					float aalpha = TransitionCS.Calc(3, 2, animationTime * 0.5f) * 2;
+					float aalpha = TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime * 0.5f) * 2;
 					
 					mousePosition = new Vector2(Mathf.Cos(aalpha * Mathf.PI) * Screen.width * 0.125f + Screen.width * 0.275f, Mathf.Sin(aalpha * Mathf.PI) * Screen.height * 0.125f + Screen.height * 0.5f); 
 				
@@ -1418,7 +1418,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.5f),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1445,14 +1445,14 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.6f),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					touchPosition0 = Vector2.Lerp
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.6f, Screen.height * 0.4f),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1477,14 +1477,14 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.6f),
 						new Vector2(Screen.width * 0.6f, Screen.height * 0.6f),
-						TransitionCS.Calc(3, 2, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)
 					);
 
 					touchPosition0 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.6f, Screen.height * 0.4f),
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.4f),
-						TransitionCS.Calc(3, 2, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1510,7 +1510,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.4f),
 						new Vector2(Screen.width * 0.5f, Screen.height * 0.5f),
-						TransitionCS.Calc(3, 2, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)						
 					);
 					
 					if(animationTime >= 1)
@@ -1571,7 +1571,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.5f, Screen.height * 0.5f),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					);
 					
 					if(animationTime >= 1)
@@ -1596,7 +1596,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.75f),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1622,7 +1622,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.75f),
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.25f),
-						TransitionCS.Calc(3, 2, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1648,7 +1648,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.25f),
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.5f),
-						TransitionCS.Calc(3, 2, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)						
 					);
 					
 					if(animationTime >= 1)
@@ -1709,7 +1709,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.5f),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					);
 					
 					if(animationTime >= 1)
@@ -1738,7 +1738,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						sliderThumbPos,
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					
@@ -1817,7 +1817,7 @@ public class Tutorial : MonoBehaviour
 					(
 						sliderThumbPos,
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					);
 					
 					if(animationTime >= 1)
@@ -1841,7 +1841,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						sliderThumbPos,
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1918,7 +1918,7 @@ public class Tutorial : MonoBehaviour
 					(
 						sliderThumbPos,
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					);
 					
 					if(animationTime >= 1)
@@ -1949,7 +1949,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Navigator.instance.GetArrowRect(false).xMax + Screen.width * 0.05f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -1973,7 +1973,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Navigator.instance.GetArrowRect(false).xMax + Screen.width * 0.05f, Navigator.instance.GetBounds().center.y),
 						new Vector2(Navigator.instance.xPositionOnScreen + Screen.width * 0.15f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 2, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)						
 					); 
 					
 					if(animationTime >= 1)
@@ -1997,7 +1997,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Navigator.instance.xPositionOnScreen + Screen.width * 0.15f, Navigator.instance.GetBounds().center.y),
 						new Vector2(Navigator.instance.GetArrowRect(true).x + Navigator.instance.GetArrowRect(true).width * 0.65f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 2, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)
 					); 
 					
 					if(animationTime >= 1)
@@ -2033,7 +2033,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Navigator.instance.GetArrowRect(true).x + Navigator.instance.GetArrowRect(true).width * 0.65f, Navigator.instance.GetBounds().center.y),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					);
 					
 					if(animationTime >= 1)
@@ -2058,7 +2058,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Navigator.instance.GetArrowRect(false).xMax + Screen.width * 0.05f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -2082,7 +2082,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Navigator.instance.GetArrowRect(false).xMax + Screen.width * 0.05f, Navigator.instance.GetBounds().center.y),
 						new Vector2(Navigator.instance.xPositionOnScreen + Screen.width * 0.15f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 2, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)						
 					); 
 					
 					if(animationTime >= 1)
@@ -2106,7 +2106,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Navigator.instance.xPositionOnScreen + Screen.width * 0.15f, Navigator.instance.GetBounds().center.y),
 						new Vector2(Navigator.instance.GetArrowRect(true).x + Navigator.instance.GetArrowRect(true).width * 0.65f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 2, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)
 					); 
 					
 					if(animationTime >= 1)
@@ -2142,7 +2142,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Navigator.instance.GetArrowRect(true).x + Navigator.instance.GetArrowRect(true).width * 0.65f, Navigator.instance.GetBounds().center.y),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					);
 					
 					if(animationTime >= 1)
@@ -2171,7 +2171,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Navigator.instance.xPositionOnScreen + Screen.width * 0.15f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -2195,7 +2195,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Navigator.instance.xPositionOnScreen + Screen.width * 0.15f, Navigator.instance.GetBounds().center.y),
 						new Vector2(Navigator.instance.GetArrowRect(false).xMax + Screen.width * 0.05f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 2, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)						
 					); 
 					
 					if(animationTime >= 1)
@@ -2219,7 +2219,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Navigator.instance.GetArrowRect(false).xMax + Screen.width * 0.05f, Navigator.instance.GetBounds().center.y),
 						new Vector2(Navigator.instance.GetArrowRect(false).x + Navigator.instance.GetArrowRect(false).width * 0.35f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 2, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)
 					); 
 					
 					if(animationTime >= 1)
@@ -2255,7 +2255,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Navigator.instance.GetArrowRect(false).x + Navigator.instance.GetArrowRect(false).width * 0.35f, Navigator.instance.GetBounds().center.y),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					);
 					
 					if(animationTime >= 1)
@@ -2280,7 +2280,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Navigator.instance.xPositionOnScreen + Screen.width * 0.15f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -2304,7 +2304,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Navigator.instance.xPositionOnScreen + Screen.width * 0.15f, Navigator.instance.GetBounds().center.y),
 						new Vector2(Navigator.instance.GetArrowRect(false).xMax + Screen.width * 0.05f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 2, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)						
 					); 
 					
 					if(animationTime >= 1)
@@ -2328,7 +2328,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Navigator.instance.GetArrowRect(false).xMax + Screen.width * 0.05f, Navigator.instance.GetBounds().center.y),
 						new Vector2(Navigator.instance.GetArrowRect(false).x + Navigator.instance.GetArrowRect(false).width * 0.35f, Navigator.instance.GetBounds().center.y),
-						TransitionCS.Calc(3, 2, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)
 					); 
 					
 					if(animationTime >= 1)
@@ -2364,7 +2364,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Navigator.instance.GetArrowRect(false).x + Navigator.instance.GetArrowRect(false).width * 0.35f, Navigator.instance.GetBounds().center.y),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					);
 					
 					if(animationTime >= 1)
@@ -2394,21 +2394,21 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(0f) * Screen.width * r, Screen.height * 0.5f + Mathf.Cos(0f) * Screen.width * r),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					touchPosition1 = Vector2.Lerp
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(2f * Mathf.PI / 3) * Screen.width * r, Screen.height * 0.5f + Mathf.Cos(2f * Mathf.PI / 3) * Screen.width * r),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					touchPosition2 = Vector2.Lerp
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(4f * Mathf.PI / 3) * Screen.width * r, Screen.height * 0.5f + Mathf.Cos(4f * Mathf.PI / 3) * Screen.width * r),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -2432,21 +2432,21 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(0f) * Screen.width * r, Screen.height * 0.5f + Mathf.Cos(0f) * Screen.width * r),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(0f) * Screen.width * t, Screen.height * 0.5f + Mathf.Cos(0f) * Screen.width * t),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					); 
 					
 					touchPosition1 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(2f * Mathf.PI / 3) * Screen.width * r, Screen.height * 0.5f + Mathf.Cos(2f * Mathf.PI / 3) * Screen.width * r),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(2f * Mathf.PI / 3) * Screen.width * t, Screen.height * 0.5f + Mathf.Cos(2f * Mathf.PI / 3) * Screen.width * t),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					);
 					
 					touchPosition2 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(4f * Mathf.PI / 3) * Screen.width * r, Screen.height * 0.5f + Mathf.Cos(4f * Mathf.PI / 3) * Screen.width * r),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(4f * Mathf.PI / 3) * Screen.width * t, Screen.height * 0.5f + Mathf.Cos(4f * Mathf.PI / 3) * Screen.width * t),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					); 
 					
 					if(animationTime >= 1)
@@ -2480,21 +2480,21 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(0f) * Screen.width * t, Screen.height * 0.5f + Mathf.Cos(0f) * Screen.width * t),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(0f) * Screen.width * r, Screen.height * 0.5f + Mathf.Cos(0f) * Screen.width * r),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					); 
 					
 					touchPosition1 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(2f * Mathf.PI / 3) * Screen.width * t, Screen.height * 0.5f + Mathf.Cos(2f * Mathf.PI / 3) * Screen.width * t),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(2f * Mathf.PI / 3) * Screen.width * r, Screen.height * 0.5f + Mathf.Cos(2f * Mathf.PI / 3) * Screen.width * r),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					);
 					
 					touchPosition2 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(4f * Mathf.PI / 3) * Screen.width * t, Screen.height * 0.5f + Mathf.Cos(4f * Mathf.PI / 3) * Screen.width * t),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(4f * Mathf.PI / 3) * Screen.width * r, Screen.height * 0.5f + Mathf.Cos(4f * Mathf.PI / 3) * Screen.width * r),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					); 
 					
 					if(animationTime >= 1)
@@ -2519,21 +2519,21 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(0f) * Screen.width * r, Screen.height * 0.5f + Mathf.Cos(0f) * Screen.width * r),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					); 
 					
 					touchPosition1 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(2f * Mathf.PI / 3) * Screen.width * r, Screen.height * 0.5f + Mathf.Cos(2f * Mathf.PI / 3) * Screen.width * r),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					);
 					
 					touchPosition2 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(4f * Mathf.PI / 3) * Screen.width * r, Screen.height * 0.5f + Mathf.Cos(4f * Mathf.PI / 3) * Screen.width * r),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					); 
 					
 					if(animationTime >= 1)
@@ -2560,7 +2560,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.4f),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -2619,7 +2619,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.4f),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -2650,21 +2650,21 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(0f) * Screen.width * r2, Screen.height * 0.5f + Mathf.Cos(0f) * Screen.width * r2),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					touchPosition1 = Vector2.Lerp
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(2f * Mathf.PI / 3) * Screen.width * r2, Screen.height * 0.5f + Mathf.Cos(2f * Mathf.PI / 3) * Screen.width * r2),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					touchPosition2 = Vector2.Lerp
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(4f * Mathf.PI / 3) * Screen.width * r2, Screen.height * 0.5f + Mathf.Cos(4f * Mathf.PI / 3) * Screen.width * r2),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -2688,21 +2688,21 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(0f) * Screen.width * r2, Screen.height * 0.5f + Mathf.Cos(0f) * Screen.width * r2),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(0f) * Screen.width * t2, Screen.height * 0.5f + Mathf.Cos(0f) * Screen.width * t2),
-						TransitionCS.Calc(3, 2, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)						
 					); 
 					
 					touchPosition1 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(2f * Mathf.PI / 3) * Screen.width * r2, Screen.height * 0.5f + Mathf.Cos(2f * Mathf.PI / 3) * Screen.width * r2),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(2f * Mathf.PI / 3) * Screen.width * t2, Screen.height * 0.5f + Mathf.Cos(2f * Mathf.PI / 3) * Screen.width * t2),
-						TransitionCS.Calc(3, 2, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)						
 					);
 					
 					touchPosition2 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(4f * Mathf.PI / 3) * Screen.width * r2, Screen.height * 0.5f + Mathf.Cos(4f * Mathf.PI / 3) * Screen.width * r2),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(4f * Mathf.PI / 3) * Screen.width * t2, Screen.height * 0.5f + Mathf.Cos(4f * Mathf.PI / 3) * Screen.width * t2),
-						TransitionCS.Calc(3, 2, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)						
 					); 
 					
 					if(animationTime >= 1)
@@ -2736,21 +2736,21 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(0f) * Screen.width * t2, Screen.height * 0.5f + Mathf.Cos(0f) * Screen.width * t2),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(0f) * Screen.width * r2, Screen.height * 0.5f + Mathf.Cos(0f) * Screen.width * r2),
-						TransitionCS.Calc(3, 2, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)						
 					); 
 					
 					touchPosition1 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(2f * Mathf.PI / 3) * Screen.width * t2, Screen.height * 0.5f + Mathf.Cos(2f * Mathf.PI / 3) * Screen.width * t2),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(2f * Mathf.PI / 3) * Screen.width * r2, Screen.height * 0.5f + Mathf.Cos(2f * Mathf.PI / 3) * Screen.width * r2),
-						TransitionCS.Calc(3, 2, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)						
 					);
 					
 					touchPosition2 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(4f * Mathf.PI / 3) * Screen.width * t2, Screen.height * 0.5f + Mathf.Cos(4f * Mathf.PI / 3) * Screen.width * t2),
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(4f * Mathf.PI / 3) * Screen.width * r2, Screen.height * 0.5f + Mathf.Cos(4f * Mathf.PI / 3) * Screen.width * r2),
-						TransitionCS.Calc(3, 2, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime)						
 					); 
 					
 					if(animationTime >= 1)
@@ -2775,21 +2775,21 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(0f) * Screen.width * r2, Screen.height * 0.5f + Mathf.Cos(0f) * Screen.width * r2),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					); 
 					
 					touchPosition1 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(2f * Mathf.PI / 3) * Screen.width * r2, Screen.height * 0.5f + Mathf.Cos(2f * Mathf.PI / 3) * Screen.width * r2),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					);
 					
 					touchPosition2 = Vector2.Lerp
 					(
 						new Vector2(Screen.width * 0.5f + Mathf.Sin(4f * Mathf.PI / 3) * Screen.width * r2, Screen.height * 0.5f + Mathf.Cos(4f * Mathf.PI / 3) * Screen.width * r2),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)						
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)						
 					); 
 					
 					if(animationTime >= 1)
@@ -2816,7 +2816,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(-100, Screen.height),
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.4f),
-						TransitionCS.Calc(3, 0, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 0, animationTime)
 					);
 					
 					if(animationTime >= 1)
@@ -2875,7 +2875,7 @@ public class Tutorial : MonoBehaviour
 					(
 						new Vector2(Screen.width * 0.4f, Screen.height * 0.4f),
 						new Vector2(Screen.width, Screen.height),
-						TransitionCS.Calc(3, 1, animationTime)
+						TransitionCS.Calc(TransitionCS.TYPES.cubic, 1, animationTime)
 					);
 					
 					if(animationTime >= 1)

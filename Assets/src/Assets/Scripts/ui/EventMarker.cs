@@ -48,7 +48,7 @@ public class EventMarker : Marker
 		
 		float sizeMultiplicator = 1.5f * Layout.userFontSizeExtraMultiplicator;
 		
-		eventIconRect = RectSupplier.Lerp(new Rect(textRect.xMin - textRect.height - 5, textRect.yMin, textRect.height, textRect.height), new Rect(textRect.xMin - textRect.height * sizeMultiplicator - 5, textRect.yMin, textRect.height * sizeMultiplicator, textRect.height * sizeMultiplicator), TransitionCS.Calc(11, eventIconClickable ? 0 : 1, resizeButtonTime / closeDuration));
+		eventIconRect = RectSupplier.Lerp(new Rect(textRect.xMin - textRect.height - 5, textRect.yMin, textRect.height, textRect.height), new Rect(textRect.xMin - textRect.height * sizeMultiplicator - 5, textRect.yMin, textRect.height * sizeMultiplicator, textRect.height * sizeMultiplicator), TransitionCS.Calc(TransitionCS.TYPES.bounce, eventIconClickable ? 0 : 1, resizeButtonTime / closeDuration));
 		
 		switch(symbol)
 		{

@@ -199,16 +199,16 @@ public class Marker : GUITextObject
             actualCloseTime = Mathf.Min(actualCloseTime + Time.deltaTime / Time.timeScale, closeDuration);
             actualClosePercent = actualCloseTime / closeDuration;
 
-            closingPercentX = TransitionCS.Calc(9, 0, actualClosePercent);
-            closingPercentY = TransitionCS.Calc(8, 0, actualClosePercent);
+            closingPercentX = TransitionCS.Calc(TransitionCS.TYPES.elastic, 0, actualClosePercent);
+            closingPercentY = TransitionCS.Calc(TransitionCS.TYPES.circ, 0, actualClosePercent);
         }
         else if (!closeRequest && actualCloseTime > 0)
         {
             actualClosePercent = actualCloseTime / closeDuration;
 
             actualCloseTime = Mathf.Max(actualCloseTime - Time.deltaTime / Time.timeScale, 0);
-            closingPercentX = TransitionCS.Calc(9, 1, actualClosePercent);
-            closingPercentY = TransitionCS.Calc(11, 1, actualClosePercent);
+            closingPercentX = TransitionCS.Calc(TransitionCS.TYPES.elastic, 1, actualClosePercent);
+            closingPercentY = TransitionCS.Calc(TransitionCS.TYPES.bounce, 1, actualClosePercent);
         }
       
         position2D = forceScreenCoordinates? forcedScreenCoordinates : cam.WorldToScreenPoint(position);

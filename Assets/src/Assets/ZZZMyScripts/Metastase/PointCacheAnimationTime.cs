@@ -49,7 +49,7 @@ public class PointCacheAnimationTime
 
     private float Convert(float percent)
     {
-        return softenAnimation ? TransitionCS.Calc(2, 2, percent) : percent;
+        return softenAnimation ? TransitionCS.Calc(TransitionCS.TYPES.quad, 2, percent) : percent;
     }
 
     public void Reset()

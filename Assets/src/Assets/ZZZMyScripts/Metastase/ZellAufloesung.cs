@@ -34,7 +34,7 @@ public class ZellAufloesung : MonoBehaviour
         }
         else if (pointCache.time < dissolveEnd)
         {
-            perc = TransitionCS.Calc(8, 1, (pointCache.time - dissolveStart) / (dissolveEnd - dissolveStart));
+            perc = TransitionCS.Calc(TransitionCS.TYPES.circ, 1, (pointCache.time - dissolveStart) / (dissolveEnd - dissolveStart));
         }
         else
         {

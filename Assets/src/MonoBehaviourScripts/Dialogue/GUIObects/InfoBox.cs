@@ -602,7 +602,7 @@ public class InfoBox : GUITextObject
 				}
 			}
 			
-			fadePercent = TransitionCS.Calc( 3, 0, actualFadeTime / fadeDuration );
+			fadePercent = TransitionCS.Calc( TransitionCS.TYPES.cubic, 0, actualFadeTime / fadeDuration );
 		}
 		else
 		{
@@ -616,7 +616,7 @@ public class InfoBox : GUITextObject
 
 			if( !maximizeOld  && _maximize )
 			{
-				maximizePercent = TransitionCS.Calc( 3, 0, maximizeActualTime / maximizeDuration );
+				maximizePercent = TransitionCS.Calc( TransitionCS.TYPES.cubic, 0, maximizeActualTime / maximizeDuration );
 				
 				if( maximizeActualTime >= maximizeDuration )
 				{
@@ -630,7 +630,7 @@ public class InfoBox : GUITextObject
 			}
 			else
 			{
-				maximizePercent = 1 - TransitionCS.Calc( 3, 0, maximizeActualTime / maximizeDuration );
+				maximizePercent = 1 - TransitionCS.Calc( TransitionCS.TYPES.cubic, 0, maximizeActualTime / maximizeDuration );
 				
 				if( maximizeActualTime >= maximizeDuration )
 				{
@@ -650,7 +650,7 @@ public class InfoBox : GUITextObject
 			
 			if( !minimizeOld  && _minimize )
 			{
-				minimizePercent = TransitionCS.Calc( 3, 0, minimizeActualTime / minimizeDuration );
+				minimizePercent = TransitionCS.Calc( TransitionCS.TYPES.cubic, 0, minimizeActualTime / minimizeDuration );
 				
 				if( minimizeActualTime >= minimizeDuration )
 				{
@@ -663,7 +663,7 @@ public class InfoBox : GUITextObject
 			}
 			else
 			{
-				minimizePercent = 1 - TransitionCS.Calc( 3, 0, minimizeActualTime / minimizeDuration );
+				minimizePercent = 1 - TransitionCS.Calc( TransitionCS.TYPES.cubic, 0, minimizeActualTime / minimizeDuration );
 				
 				if( minimizeActualTime >= minimizeDuration )
 				{

@@ -177,7 +177,7 @@ public class KollagenaseAnim : GUITextObject {
 			if(zoomingIn) {
 				if(actualZoomingTime < zoomingDuration) {
 					actualZoomingTime += Time.deltaTime;
-					zoomPercent = TransitionCS.Calc(3, 2, actualZoomingTime / zoomingDuration);
+					zoomPercent = TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, actualZoomingTime / zoomingDuration);
 				} else {
 					zooming = false;
 					zoomPercent = 1f;
@@ -185,7 +185,7 @@ public class KollagenaseAnim : GUITextObject {
 			} else {
 				if(actualZoomingTime < zoomingDuration) {
 					actualZoomingTime += Time.deltaTime;
-					zoomPercent = 1f - TransitionCS.Calc(3, 2, actualZoomingTime / zoomingDuration);
+					zoomPercent = 1f - TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, actualZoomingTime / zoomingDuration);
 				} else {
 					zooming = false;
 					zoomPercent = 0;
