@@ -119,7 +119,7 @@ public class SceneManager : MonoBehaviour
             {
                 if (StartOptions.currentOptions == null || string.IsNullOrEmpty(StartOptions.currentOptions.sceneName))
                 {
-                    sceneToLoad = "scene_cancer_growth";
+                    sceneToLoad = DioramaInfo.startScene;
                 }
             }
             thisIsTheLoadingScene = true;

@@ -265,7 +265,7 @@ public class CameraControl : EventDispatcher
 	public void Awake()
 	{
 		instance = this;
-		AddEventListener("setCameraValues", SetActualValuesByEvent);
+		AddEventListener(CameraEvent.SET_CAMERA_VALUES, SetActualValuesByEvent);
 	}
 	
 	public void Start()

@@ -24,7 +24,7 @@ public class LoadingScene : TextObject
 		{
 			if(Application.isWebPlayer)
 			{
-				Application.ExternalCall("GetStartOptions",new object[]{"cancer"});
+				Application.ExternalCall("GetStartOptions",new object[]{DioramaInfo.dioramaName});
 				waitForStartOptions = 2.0f;
 			}
 			else
@@ -93,7 +93,7 @@ public class LoadingScene : TextObject
 
 			if(versionEntries != null) foreach(VersionEntry versionEntry in versionEntries.entries)
 			{
-				if(versionEntry.id == "cancer" && versionEntry.version != "2.3" && CheckNewVersion(versionEntry.version))
+				if(versionEntry.id == DioramaInfo.dioramaName && versionEntry.version != DioramaInfo.version && CheckNewVersion(versionEntry.version))
 				{
 					UpdateNotification.versionEntry = versionEntry;
 					UpdateNotification.notificationRequest = true;
@@ -106,7 +106,7 @@ public class LoadingScene : TextObject
 
 	private static  bool CheckNewVersion(string newVersionString)
 	{
-		string[] numbersOfActualVersionStrings = "2.3".Split('.');
+		string[] numbersOfActualVersionStrings = DioramaInfo.version.Split('.');
 		string[] numbersOfNewVersionStrings = newVersionString.Split('.');
 		
 		int[] oldVersionValues = new int[Mathf.Max(numbersOfActualVersionStrings.Length,numbersOfNewVersionStrings.Length)];

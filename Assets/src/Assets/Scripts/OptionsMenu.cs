@@ -231,10 +231,10 @@ public class OptionsMenu
 		if(!Tutorial.isTutorialScene)
 		{
 			Tutorial.originSceneName = Application.loadedLevelName;
-			SceneManager.LoadNewScene("TutorialScene");
+			SceneManager.LoadNewScene(Tutorial.sceneName);
 		}
 		else
-			SceneManager.LoadNewScene("TutorialScene");
+			SceneManager.LoadNewScene(Tutorial.sceneName);
 	}
 
 	private static void NewsCallFunction(object o)
@@ -258,8 +258,8 @@ public class OptionsMenu
 		GUILayout.EndVertical();
 		
 		GUILayout.BeginVertical();
-		InfoBoxLayout.DrawText("v2.3");
-		InfoBoxLayout.DrawText("v1.0.6f");
+		InfoBoxLayout.DrawText("v" + DioramaInfo.version);
+		InfoBoxLayout.DrawText("v" + CoreInfo.coreVersion);
 		GUILayout.EndVertical();
 		GUILayout.EndHorizontal();
 		

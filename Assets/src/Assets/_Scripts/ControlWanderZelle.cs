@@ -538,7 +538,7 @@ public class ControlWanderZelle : EventDispatcher {
 
     public void RestartScene(CoreEvent e)
     {
-        EventDispatcher.RemoveEventListener("restartScene", RestartScene);
+        EventDispatcher.RemoveEventListener(SceneEvent.RESTART_SCENE, RestartScene);
         CancerWidgetManager.instance.ShowWidgets();
         zoomMarker.marker.SetActive(true);
 
@@ -854,7 +854,7 @@ public class ControlWanderZelle : EventDispatcher {
             {
                 cameraOrig = CameraControl.instance.GetActualValuesAsEvent();
 
-                EventDispatcher.AddEventListener("restartScene", RestartScene);
+                EventDispatcher.AddEventListener(SceneEvent.RESTART_SCENE, RestartScene);
 
                 // hide stuff
                 CancerWidgetManager.instance.HideWidgets();

@@ -28,7 +28,7 @@ public class Background : EventDispatcher
 			transform.parent.camera.cullingMask = 1 << backgroundLayer;
 		}
 
-		EventDispatcher.AddEventListener("resolutionChange",ResolutionChange);
+		EventDispatcher.AddEventListener(ScreenEvent.RESOLUTION_CHANGE,ResolutionChange);
 		
 		originalMaterial = instance.renderer.material;
 	}

@@ -76,7 +76,7 @@ public class CoreModules
 	//Must be attach to GlobalControl
 	public static void LoadModules(Transform parent = null){
 		
-		if(Application.loadedLevelName != "scene_loading")
+		if(Application.loadedLevelName != SceneManager.loadingSceneName)
 		{
 			Transform modulesTransform = null;
 			

@@ -54,7 +54,7 @@ public class GlobalControl : EventDispatcher
 		Marker.ResetLists();
 		
 		EventDispatcher.ClearListeners();
-		EventDispatcher.AddEventListener("restartScene", RestartScene);
+		EventDispatcher.AddEventListener(SceneEvent.RESTART_SCENE, RestartScene);
 		
 		Language.LoadLanguages();
 		
@@ -76,7 +76,7 @@ public class GlobalControl : EventDispatcher
 	
 	public void CreateComponents() {
 
-		if(Application.loadedLevelName == "scene_loading") {
+		if(Application.loadedLevelName == SceneManager.loadingSceneName) {
 			gameObject.AddComponent<LoadingScene>();
 			
 		}
@@ -127,7 +127,7 @@ public class GlobalControl : EventDispatcher
 		
 		Settings.Update();
 		
-		if(Application.loadedLevelName != "scene_loading") {
+		if(Application.loadedLevelName != SceneManager.loadingSceneName) {
 			if(WelcomeScreen.requestToShow)
 			{
 				gameObject.AddComponent<WelcomeScreen>();

@@ -282,7 +282,7 @@ public class Tutorial : MonoBehaviour
 		animationState = AnimationStates.NONE;
 		
 		if(originSceneName == string.Empty)
-			originSceneName = "scene_cancer_growth";
+			originSceneName = DioramaInfo.startScene;
 		
 		switcherInformation.labelXMLID = "core_tutorial_information" + (GlobalControl.isMobile ? "_mobile" : string.Empty);
 		switcherRotation.labelXMLID = "core_tutorial_rotate" + (GlobalControl.isMobile ? "_mobile" : string.Empty);

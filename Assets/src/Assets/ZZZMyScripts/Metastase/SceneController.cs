@@ -9,7 +9,7 @@ public class SceneController : EventDispatcher     // basic Scenen Controller, h
     {
         instance = this;
         GlobalControl.instance.restartSceneByGlobalControl = false;
-        EventDispatcher.AddEventListener("restartScene", ResetScene);
+        EventDispatcher.AddEventListener(SceneEvent.RESTART_SCENE, ResetScene);
     }
 
     public virtual void ResetScene(CoreEvent coreEvent)

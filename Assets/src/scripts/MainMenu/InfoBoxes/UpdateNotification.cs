@@ -32,7 +32,7 @@ public class UpdateNotification : InfoBox
 		GUILayout.BeginHorizontal ();
 		InfoBoxLayout.DrawText (languageTerm.GetParagraphText ("new_ver") + ": " + versionEntry.version);
 		GUILayout.FlexibleSpace ();
-		InfoBoxLayout.DrawText (languageTerm.GetParagraphText ("curr_ver") + ": 2.3");
+		InfoBoxLayout.DrawText (languageTerm.GetParagraphText ("curr_ver") + ": " + DioramaInfo.version);
 		GUILayout.EndHorizontal ();
 		InfoBoxLayout.DrawLine ();
 		InfoBoxLayout.DrawHeadline (languageTerm.GetParagraphText ("whats_new") + ":");

@@ -99,7 +99,7 @@ public class WelcomeScreen : InfoBox
 	{
 		Close ();
 		Destroy ();
-		SceneManager.LoadNewScene ("TutorialScene");
+		SceneManager.LoadNewScene (Tutorial.sceneName);
 	}
 
 	public override void Close ()

@@ -320,7 +320,7 @@ public class Layout {
 
 		navigator_style_text_height = navigator_style_text.CalcHeight(new GUIContent("O"), 1000);
 
-		EventDispatcher.DispatchEvent(new LayoutEvent("updateSizes"));
+		EventDispatcher.DispatchEvent(new LayoutEvent(LayoutEvent.UPDATE_SIZES));
 	}
 
 	public static void UpdateAlignments(){

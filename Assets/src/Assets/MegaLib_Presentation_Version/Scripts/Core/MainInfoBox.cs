@@ -184,7 +184,7 @@ public class MainInfoBox : InfoBox
                     }
                     else
                     {
-                        EventDispatcher.DispatchEvent("restartScene");
+                        EventDispatcher.DispatchEvent(SceneEvent.RESTART_SCENE);
                     }
                 }
             }

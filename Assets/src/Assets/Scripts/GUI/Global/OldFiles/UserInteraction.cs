@@ -72,7 +72,7 @@ public class UserInteraction : EventDispatcher
 			GUIObject.UpdateAllBounds();
 			
 			//Dispatch a screen change event
-			ScreenEvent resolutionChange = new ScreenEvent("resolutionChange", oldScreenWidth, oldScreenHeight);
+			ScreenEvent resolutionChange = new ScreenEvent(ScreenEvent.RESOLUTION_CHANGE, oldScreenWidth, oldScreenHeight);
 			EventDispatcher.DispatchEvent(resolutionChange);
 		}
 		
