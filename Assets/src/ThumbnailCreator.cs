@@ -40,7 +40,7 @@ public class ThumbnailCreator : MonoBehaviour {
         var tex = new Texture2D(width, height, TextureFormat.ARGB32, false);
 
         //Write the pixels to the texture and apply
-        tex.ReadPixels(new Rect(0f, 0f, (float)width, (float)height), 0, 0);
+        tex.ReadPixels(new Rect(0f, 0f, width, height), 0, 0);
 		tex.Apply ();
 
 		Vector2 alphaMinBorder = new Vector2(width, height);

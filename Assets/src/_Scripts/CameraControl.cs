@@ -402,7 +402,7 @@ public class CameraControl : EventDispatcher
 			}
 			else if(!lockDrag)
 			{
-				freeVelocity = Vector3.Lerp(freeVelocity, (Vector2)(Input.GetTouch(moveTouchIndex).position - moveTouchStart), Time.deltaTime * freeMovingHardness);
+				freeVelocity = Vector3.Lerp(freeVelocity, Input.GetTouch(moveTouchIndex).position - moveTouchStart, Time.deltaTime * freeMovingHardness);
 				
 				moveTouchStart = Input.GetTouch(moveTouchIndex).position;
 			}

@@ -435,9 +435,7 @@ private Vector2[] uVTemplate = new Vector2[]{
 	
 	public int selectBillboard()
 	{
-		int tmpSelBillboard = 0;
-		tmpSelBillboard = selBillboards[Random.Range(0,selBillboards.Length)];//fancy billboards
-		return tmpSelBillboard;
+		return selBillboards[Random.Range(0,selBillboards.Length)];//fancy billboards
 	}
 	
 	private enum ParticleStateX_PMP

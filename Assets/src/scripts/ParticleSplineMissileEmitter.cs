@@ -163,7 +163,7 @@ public class ParticleSplineMissileEmitter : MonoBehaviour
 			Debug.LogError("Error, please attach a spline");
 		}
 
-		Transform[] childs= (Transform[])spline.GetComponentsInChildren<Transform>();
+		Transform[] childs= spline.GetComponentsInChildren<Transform>();
 
 		splineNodes = new SplineNode_PSMP[childs.Length-1];
 		for(int i = 0; i < childs.Length-1; i++){

@@ -578,7 +578,7 @@ public class ParabolicPacmanEmmiter : MonoBehaviour
         }
         
         if(numParticles > 0) {
-            i = (int)UnityEngine.Random.Range(0, numParticles);
+            i = UnityEngine.Random.Range(0, numParticles);
             particles[i].takenByHomingMissile = true;
             return i;
         }

@@ -198,7 +198,7 @@ public class NaehrstoffeEmitter : MonoBehaviour
         }
 
         //get its attached billboard thingy
-        particleBillboards = ((GameObject)(billboardObject)).GetComponent<ParticleBillboards>();
+        particleBillboards = billboardObject.GetComponent<ParticleBillboards>();
 
         if (!particleBillboards)
         {

@@ -461,8 +461,7 @@ public class InfoBoxLayout : MonoBehaviour {
 
     	// draw text field
 		if (entryLines > 1) {
-			float entryLinesFloat = Layout.global_style_textfield_height;
-			userEntry = GUILayout.TextArea( userEntry, Layout.global_style_textfield, GUILayout.Height( entryLinesFloat * entryLines ) );
+			userEntry = GUILayout.TextArea( userEntry, Layout.global_style_textfield, GUILayout.Height( Layout.global_style_textfield_height * entryLines ) );
 		} else {
 			if (isPassword) {
 				userEntry = GUILayout.PasswordField( userEntry, '*', Layout.global_style_textfield );
@@ -546,8 +545,8 @@ public class InfoBoxLayout : MonoBehaviour {
 		GUILayout.Space( charWidth * 0.5f );
 		if (GUILayout.RepeatButton( label, Layout.global_style_text, GUILayout.Width( 1.5f * charWidth ) ) && vectorFieldMouseDragID != uniqueName) {
 			vectorFieldMouseDragID = uniqueName;
-			vectorFieldMouseDragStartValue = (float) actualValue;
-			vectorFieldMouseStartPosition = (Vector2) Input.mousePosition;
+			vectorFieldMouseDragStartValue = actualValue;
+			vectorFieldMouseStartPosition = Input.mousePosition;
 			GUI.FocusControl( null );
 			if (dragStart != null) dragStart();
 		}
@@ -557,7 +556,7 @@ public class InfoBoxLayout : MonoBehaviour {
 		if (GUI.GetNameOfFocusedControl() == uniqueName) {
 			if (lastNameOfFocusedControl != uniqueName) {
 				lastNameOfFocusedControl = uniqueName;
-				focusedTextFieldContent = string.Empty + (float) actualValue;
+				focusedTextFieldContent = string.Empty + actualValue;
 			}
 
 			text = focusedTextFieldContent = GUILayout.TextField( focusedTextFieldContent, Layout.global_style_textfield, GUILayout.Width( textFieldWidth ) );
@@ -566,7 +565,7 @@ public class InfoBoxLayout : MonoBehaviour {
 				lastNameOfFocusedControl = null;
 				focusedTextFieldContent = null;
 			}
-			text = GUILayout.TextField( string.Empty + (float) actualValue, Layout.global_style_textfield, GUILayout.Width( textFieldWidth ) );
+			text = GUILayout.TextField( string.Empty + actualValue, Layout.global_style_textfield, GUILayout.Width( textFieldWidth ) );
 		}
 
 		if (vectorFieldMouseDragID == uniqueName) {

@@ -401,7 +401,7 @@ public class Layout {
 			userFontSizeExtraMultiplicatorMax = 1.5f;
 
 			if (Screen.dpi != 0){
-				float screenWidthInch = (float)Screen.height / Screen.dpi;
+				float screenWidthInch = Screen.height / Screen.dpi;
 				float downScaling = screenWidthInch / 4.5f;
 
 				// downScale for very small devices

@@ -282,7 +282,7 @@ public class MainInfoBox : InfoBox
         {
             Rect fromRect = RectSupplier.Clone(bounds);
             fromRect.height--;
-            return RectSupplier.Lerp(fromRect, new Rect(0f, 0f, (float)Screen.width, (float)(Screen.height + 4)), maximizePercent);
+            return RectSupplier.Lerp(fromRect, new Rect(0f, 0f, Screen.width, Screen.height + 4), maximizePercent);
         }
         else
         {

@@ -223,7 +223,7 @@ public class AngioSceneControl : SceneController {
 		if((state != STATES.APOPTOSE) && (state != STATES.SZENENENDE))
 			collagenNet.SetFade(actualMaxCollagen);
 
-		ParticleBillboardStarEmitter.numPacmans = Mathf.RoundToInt((float)startNumPacmans*numPacmansMultiplierByAnimation*numPacmansMultiplierBySlider);
+		ParticleBillboardStarEmitter.numPacmans = Mathf.RoundToInt(startNumPacmans*numPacmansMultiplierByAnimation*numPacmansMultiplierBySlider);
 
 		switch(state){
 			case STATES.RESET:{
