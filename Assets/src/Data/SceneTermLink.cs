@@ -63,8 +63,8 @@ public class SceneTermLink
         {
             if (_thumbnail == null && PlayerPrefs.HasKey("thumbnailData_" + sceneName))
             {
-                string str2 = PlayerPrefs.GetString("thumbnailData_" + sceneName);
-                byte[] data = System.Convert.FromBase64String(str2);
+                string str = PlayerPrefs.GetString("thumbnailData_" + sceneName);
+                byte[] data = System.Convert.FromBase64String(str);
                 this._thumbnail = new Texture2D(1, 1, TextureFormat.ARGB32, false);
                 this._thumbnail.LoadImage(data);
                 this._thumbnail.Apply();

@@ -6,7 +6,7 @@ public class VitamineBuilder : MonoBehaviour {
     public GameObject doubleJoint;
     public Material[] materials;
     public GameObject[] atoms;
-    private LineRenderer[] singleJoints;
+    private LineRenderer[] jointLines;
     private float actualTime;
     private Vector3[] atomPositions = new Vector3[]
     {
@@ -67,19 +67,19 @@ public class VitamineBuilder : MonoBehaviour {
             go.transform.parent = transform;
             atoms[i] = go;
         }
-        singleJoints = new LineRenderer[jointIndices.Length/3];
+        jointLines = new LineRenderer[jointIndices.Length/3];
         for (int i = 0; i < jointIndices.Length/3; i++)
         {
             GameObject go = Instantiate(jointIndices[i*3] == 0?joint:doubleJoint, Vector3.zero, Quaternion.identity) as GameObject;
             go.transform.parent = transform;
-            singleJoints[i] = go.GetComponent<LineRenderer>();
+            jointLines[i] = go.GetComponent<LineRenderer>();
             if (jointIndices[i * 3] == 0)
             {
-                singleJoints[i].SetWidth(0.03f, 0.03f);
+                jointLines[i].SetWidth(0.03f, 0.03f);
             }
             else
             {
-                singleJoints[i].SetWidth(0.06f, 0.06f);
+                jointLines[i].SetWidth(0.06f, 0.06f);
             }
             ConfigurableJoint cj = atoms[jointIndices[i*3+1]].AddComponent<ConfigurableJoint>();
             cj.anchor = Vector3.zero;
@@ -106,9 +106,9 @@ public class VitamineBuilder : MonoBehaviour {
             atoms[i].rigidbody.isKinematic = GlobalControl.isPaused;
             atoms[i].rigidbody.AddForce(atoms[i].transform.TransformDirection(atomPositions[i] - atoms[i].transform.localPosition));
         }
-        for (int i = 0; i < singleJoints.Length; i++)
+        for (int i = 0; i < jointLines.Length; i++)
         {
-            LineRenderer line = singleJoints[i];
+            LineRenderer line = jointLines[i];
             line.SetPosition(0, atoms[jointIndices[i*3+1]].transform.position);
             line.SetPosition(1, atoms[jointIndices[i*3+2]].transform.position);
         }

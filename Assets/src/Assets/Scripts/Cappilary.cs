@@ -67,7 +67,7 @@ public class Cappilary {
 
 	//static
 	public static void ResetCappilaries(Cappilary[] cappilaryObjects) {
-		foreach(Cappilary cell in cappilaryObjects) { cell.Reset(); }
+		foreach(Cappilary cappilaryObject in cappilaryObjects) { cappilaryObject.Reset(); }
 	}
 	
 	public static void SetCappilariesPointCacheTime(Cappilary[] cappilaryObjects, float pointCacheTime) {

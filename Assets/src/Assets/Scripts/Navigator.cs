@@ -92,17 +92,17 @@ public class Navigator : GUITextObject
 			sceneTermLinks = Tutorial.GetSceneTermLinks();
 		else
 		{
-				System.Collections.Generic.List<SceneTermLink> sceneTermLinksCS = new System.Collections.Generic.List<SceneTermLink>();
+				System.Collections.Generic.List<SceneTermLink> sceneTermLinkList = new System.Collections.Generic.List<SceneTermLink>();
 				int sceneNum = DioramaInfo.sceneStructure.GetLength(1);
 				for(int i=0;i<sceneNum;i++)
 				{
 					SceneTermLink sceneTermLink = DioramaInfo.sceneStructure[SceneManager.GetActualScenePositionY(),i];
 					if(sceneTermLink != null)
 					{
-						sceneTermLinksCS.Add(sceneTermLink);
+						sceneTermLinkList.Add(sceneTermLink);
 					}
 				}
-				sceneTermLinks = sceneTermLinksCS.ToArray();
+				sceneTermLinks = sceneTermLinkList.ToArray();
 		}
 	}
 

@@ -2,47 +2,47 @@ using UnityEngine;
 
 public class ResourceSupplier : Debugger {
 	public static object LoadResource(string file, System.Type type) {
-		object goo = Resources.Load (file, type);
+		object resource = Resources.Load (file, type);
 		
-		if (goo == null) {
+		if (resource == null) {
 			LogLow("failed to load Resource: "+file);
 		} 
 		
-		return goo;
+		return resource;
 	}
 	
 	public static Texture2D LoadTexture2D(string file) 
 	{
-		Texture2D goo = Resources.Load (file, typeof(Texture2D)) as Texture2D;
+		Texture2D resource = Resources.Load (file, typeof(Texture2D)) as Texture2D;
 		
-		if (goo == null) {
+		if (resource == null) {
 			LogLow("failed to load Resource: "+file);
 		} 
 		
-		return goo;
+		return resource;
 	}
 	
 	public static Material LoadMaterial(string file)
 	{
-		Material goo = Resources.Load (file, typeof(Material)) as Material;
+		Material resource = Resources.Load (file, typeof(Material)) as Material;
 		
-		if (goo == null) {
+		if (resource == null) {
 			LogLow("failed to load Resource: "+file);
 		} 
 		
-		return goo;
+		return resource;
 		
 	}
 
 	public static GameObject LoadGameObject(string file)
 	{
-		var goo = Resources.Load (file, typeof(GameObject)) as GameObject;
+		var resource = Resources.Load (file, typeof(GameObject)) as GameObject;
 		
-		if (goo == null) {
+		if (resource == null) {
 			LogLow("failed to load Resource: "+file);
 		} 
 		
-		return goo;
+		return resource;
 	}
 
 

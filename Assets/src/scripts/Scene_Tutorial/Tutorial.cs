@@ -1309,9 +1309,9 @@ public class Tutorial : MonoBehaviour
 					
 				case 2:
 				
-					float aalpha = TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime * 0.5f) * 2;
+					float alpha = TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime * 0.5f) * 2;
 					
-					touchPosition0 = new Vector2(Mathf.Cos(aalpha * Mathf.PI) * Screen.width * 0.125f + Screen.width * 0.345f, Mathf.Sin(aalpha * Mathf.PI) * Screen.height * 0.125f + Screen.height * 0.5f); 
+					touchPosition0 = new Vector2(Mathf.Cos(alpha * Mathf.PI) * Screen.width * 0.125f + Screen.width * 0.345f, Mathf.Sin(alpha * Mathf.PI) * Screen.height * 0.125f + Screen.height * 0.5f); 
 					touchPosition1 = new Vector2(touchPosition0.x + Screen.width * 0.06f, touchPosition0.y);
 					
 					if(animationTime >= 2)
@@ -1391,9 +1391,9 @@ public class Tutorial : MonoBehaviour
 					
 				case 2:
 					
-					float aalpha = TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime * 0.5f) * 2;
+					float alpha = TransitionCS.Calc(TransitionCS.TYPES.cubic, 2, animationTime * 0.5f) * 2;
 					
-					mousePosition = new Vector2(Mathf.Cos(aalpha * Mathf.PI) * Screen.width * 0.125f + Screen.width * 0.275f, Mathf.Sin(aalpha * Mathf.PI) * Screen.height * 0.125f + Screen.height * 0.5f); 
+					mousePosition = new Vector2(Mathf.Cos(alpha * Mathf.PI) * Screen.width * 0.125f + Screen.width * 0.275f, Mathf.Sin(alpha * Mathf.PI) * Screen.height * 0.125f + Screen.height * 0.5f); 
 				
 					if(animationTime >= 2)
 					{

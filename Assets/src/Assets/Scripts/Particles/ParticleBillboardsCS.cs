@@ -67,13 +67,13 @@ public class ParticleBillboardsCS : MonoBehaviour {
 			precalculatedQuads = new Vector3[64];
     } //end Awake
     
-		private int jk;
+		private int materialKind;
     /** Normal Start()-method */
     public virtual void Start() {
 	    if(billboardMaterial.name.Equals("Erythrozyt")){
-	    	jk = 0;
+	    	materialKind = 0;
 	    }else{
-	    	jk = 1;
+	    	materialKind = 1;
 	    }
 	    
 			sinusTab2048 = new float[2048];

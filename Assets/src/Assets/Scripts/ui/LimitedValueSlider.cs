@@ -18,10 +18,10 @@ public class LimitedValueSlider : ValueSlider
 	public override void UpdateBounds()
 	{
 		base.UpdateBounds ();
-		float percentMin = sliderBackgroundRect.xMin + (limitMin - sliderValueMin) / (sliderValueMax - sliderValueMin) * (rect.width - rect.height);
-		float percentMax = sliderBackgroundRect.xMax - (sliderValueMax - limitMax) / (sliderValueMax - sliderValueMin) * (rect.width - rect.height);
-		sliderBackgroundRect.xMin = percentMin;
-		sliderBackgroundRect.xMax = percentMax;
+		float limitMinX = sliderBackgroundRect.xMin + (limitMin - sliderValueMin) / (sliderValueMax - sliderValueMin) * (rect.width - rect.height);
+		float limitMaxX = sliderBackgroundRect.xMax - (sliderValueMax - limitMax) / (sliderValueMax - sliderValueMin) * (rect.width - rect.height);
+		sliderBackgroundRect.xMin = limitMinX;
+		sliderBackgroundRect.xMax = limitMaxX;
 	}
 	
 	protected override void DrawContent ()

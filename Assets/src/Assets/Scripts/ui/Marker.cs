@@ -158,12 +158,12 @@ public class Marker : GUITextObject
             {
                 var pint = Camera.main.transform.InverseTransformPoint(transform.position);
                 var screenPoint = Camera.main.WorldToScreenPoint(transform.position);
-                bool isBehind = 
+                bool isInView = 
                     (screenPoint.x > 0 && screenPoint.x < Screen.width) && 
                     (screenPoint.y > 0 && screenPoint.y < Screen.height) && 
                     pint.z > 0;
                 
-                behindCamera = !isBehind;
+                behindCamera = !isInView;
             }
 
 

@@ -41,15 +41,15 @@ public class VertexControlledMarkerPlacer : MonoBehaviour
 				float distanceB = Vector2.Distance(Camera.main.WorldToScreenPoint(marker.meshGameObject.transform.TransformPoint(vertexB)), mousePosition2D);
 				float distanceC = Vector2.Distance(Camera.main.WorldToScreenPoint(marker.meshGameObject.transform.TransformPoint(vertexC)), mousePosition2D);
 				
-				float mseed = Mathf.Min(distanceA, distanceB, distanceC);
+				float minDistance = Mathf.Min(distanceA, distanceB, distanceC);
 				
 				//decide which vertex is closer to the hitpoint
-				if(mseed == distanceA)
+				if(minDistance == distanceA)
 				{
 					marker.vertexNumber = hitTriangleA;
 					marker.distance = mesh.normals[hitTriangleA] * 0.1f;
 				}
-				else if(mseed == distanceB)
+				else if(minDistance == distanceB)
 				{
 					marker.vertexNumber = hitTriangleB;
 					marker.distance = mesh.normals[hitTriangleB] * 0.1f;

@@ -119,19 +119,19 @@ public class SendMail : InfoBox
 			Close ();
 		}
 		if (InfoBoxLayout.DrawHighlightedButton (languageTerm.GetParagraphText ("send"), GUILayout.Width (panelRect.width * 0.25f))) {
-			bool failed = true;
+			bool valid = true;
 			noFrom = false;
 			noTo = false;
 			if (!(fromInputText.Contains ("@") && fromInputText.Contains (".") && fromInputText != string.Empty)) {
-				failed = false;
+				valid = false;
 				noFrom = true;
 			}
 			if (!(toInputText.Contains ("@") && toInputText.Contains (".") && toInputText != string.Empty)) {
 				noTo = true;
-				failed = false;
+				valid = false;
 			}
-			errorMessage = failed ? string.Empty : languageTerm.GetParagraphText ("correct_red");
-			if (failed) {
+			errorMessage = valid ? string.Empty : languageTerm.GetParagraphText ("correct_red");
+			if (valid) {
 				sending = true;
 				StartCoroutine (SendMailWithPic ());
 			}

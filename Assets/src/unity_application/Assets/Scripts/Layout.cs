@@ -256,11 +256,11 @@ public class Layout {
 		infobox_style_headline_fullscreen.fontSize = (int) (screenFontRatio * 2.5f * userFontSizeMultiplicator);		// roughly 30pt
 
 		// marker text
-		widgets_style_valuebox_text.fontSize = (int) (screenFontRatio * 1.1f * Mathf.Min(userFontSizeMultiplicator, Mathf.Lerp(userFontSizeMultiplicatorMin, userFontSizeMultiplicatorMax, marker_fade_duration)));
-		widgets_style_valuebox_text_unit.fontSize = (int) (screenFontRatio * 0.9f * Mathf.Min(userFontSizeMultiplicator, Mathf.Lerp(userFontSizeMultiplicatorMin, userFontSizeMultiplicatorMax, marker_fade_duration)));
-		widgets_style_description.fontSize = (int) (screenFontRatio * 0.9f * Mathf.Min(userFontSizeMultiplicator, Mathf.Lerp(userFontSizeMultiplicatorMin, userFontSizeMultiplicatorMax, marker_fade_duration)));
+		widgets_style_valuebox_text.fontSize = (int) (screenFontRatio * 1.1f * Mathf.Min(userFontSizeMultiplicator, Mathf.Lerp(userFontSizeMultiplicatorMin, userFontSizeMultiplicatorMax, 0.2f)));
+		widgets_style_valuebox_text_unit.fontSize = (int) (screenFontRatio * 0.9f * Mathf.Min(userFontSizeMultiplicator, Mathf.Lerp(userFontSizeMultiplicatorMin, userFontSizeMultiplicatorMax, 0.2f)));
+		widgets_style_description.fontSize = (int) (screenFontRatio * 0.9f * Mathf.Min(userFontSizeMultiplicator, Mathf.Lerp(userFontSizeMultiplicatorMin, userFontSizeMultiplicatorMax, 0.2f)));
 		widgets_style_message.fontSize = (int) (screenFontRatio * 1.2f * userFontSizeMultiplicator);
-		widgets_style_switcher_background_active.fontSize = widgets_style_switcher_background.fontSize = (int)(screenFontRatio * 1f * userFontSizeExtraMultiplicator * Mathf.Min(userFontSizeMultiplicator, Mathf.Lerp(userFontSizeMultiplicatorMin, userFontSizeMultiplicatorMax, marker_fade_duration)));
+		widgets_style_switcher_background_active.fontSize = widgets_style_switcher_background.fontSize = (int)(screenFontRatio * 1f * userFontSizeExtraMultiplicator * Mathf.Min(userFontSizeMultiplicator, Mathf.Lerp(userFontSizeMultiplicatorMin, userFontSizeMultiplicatorMax, 0.2f)));
 
 		tutorial_style_keyboard_up.fontSize = tutorial_style_keyboard_down.fontSize = (int)(screenFontRatio * 2f * userFontSizeMultiplicator);
 
@@ -276,7 +276,7 @@ public class Layout {
 		global_style_describing_textfield.fontSize = (int) (screenFontRatio * 1.2f * userFontSizeMultiplicator); 	//12pt
 		global_style_copyright.fontSize = (int) (screenFontRatio * 1f * userFontSizeMultiplicator);					//10pt
 		global_loading.fontSize = (int) (screenFontRatio * 4.0f * userFontSizeMultiplicator);
-		global_style_description.fontSize = (int) (screenFontRatio * 0.9f * Mathf.Min(userFontSizeMultiplicator, Mathf.Lerp(userFontSizeMultiplicatorMin, userFontSizeMultiplicatorMax, marker_fade_duration)));
+		global_style_description.fontSize = (int) (screenFontRatio * 0.9f * Mathf.Min(userFontSizeMultiplicator, Mathf.Lerp(userFontSizeMultiplicatorMin, userFontSizeMultiplicatorMax, 0.2f)));
 
 		global_style_button.fontSize = (int) (screenFontRatio * 1.2f * userFontSizeMultiplicator * userFontSizeExtraMultiplicator);			//12pt
 		global_style_highlighted_button.fontSize = (int) (screenFontRatio * 1.2f * userFontSizeMultiplicator * userFontSizeExtraMultiplicator);	//12pt
@@ -292,7 +292,7 @@ public class Layout {
 		
 		infobox_panel_height = (int) (screenFontRatio * 3.0f * userFontSizeMultiplicator * userFontSizeExtraMultiplicator);
 		infobox_max_icon_size = (int) (screenFontRatio * 2.0f * userFontSizeMultiplicator * userFontSizeExtraMultiplicator);
-		infobox_style_size_changer.fixedHeight = infobox_style_size_changer.fixedWidth = infobox_panel_height * Layout.gui_inactive_transparency;
+		infobox_style_size_changer.fixedHeight = infobox_style_size_changer.fixedWidth = infobox_panel_height * 0.75f;
 
 		infobox_style_tab_normal.fontSize = (int) (screenFontRatio * 1.2f * userFontSizeMultiplicator * userFontSizeExtraMultiplicator);	//12pt
 		infobox_style_tab_active.fontSize = (int) (screenFontRatio * 1.2f * userFontSizeMultiplicator * userFontSizeExtraMultiplicator);	//12pt
@@ -401,8 +401,8 @@ public class Layout {
 			userFontSizeExtraMultiplicatorMax = 1.5f;
 
 			if (Screen.dpi != 0){
-				float screenWidthInch = Screen.height / Screen.dpi;
-				float downScaling = screenWidthInch / 4.5f;
+				float screenHeightInch = Screen.height / Screen.dpi;
+				float downScaling = screenHeightInch / 4.5f;
 
 				// downScale for very small devices
 				if (downScaling < 1){

@@ -50,8 +50,8 @@ public class SceneSelection : InfoBox
         float itemHeight = Mathf.Min(this.contentRect.height / height, 100f);
 
         float borderLineWidth = 5f;
-        GUIStyle guiStyleCaptionStyle = new GUIStyle(Layout.global_style_headline);
-        guiStyleCaptionStyle.alignment = TextAnchor.MiddleCenter;
+        GUIStyle captionStyle = new GUIStyle(Layout.global_style_headline);
+        captionStyle.alignment = TextAnchor.MiddleCenter;
 
         for (int heightIndex = 0; heightIndex < height; heightIndex++)
         {
@@ -80,7 +80,7 @@ public class SceneSelection : InfoBox
 
                     if (heightIndex == 0)
                     {
-                        GUI.Label(new Rect(rect.x, 0f, rect.width, this.titleRect.height), element.term.title, guiStyleCaptionStyle);
+                        GUI.Label(new Rect(rect.x, 0f, rect.width, this.titleRect.height), element.term.title, captionStyle);
                     }
 
                     if (heightIndex < height - 1)

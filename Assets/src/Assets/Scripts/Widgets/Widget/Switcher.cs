@@ -22,8 +22,8 @@ public class Switcher : Widget {
     }
 
     protected override void DrawContent() {
-        if (GUI.RepeatButton(rect, string.Empty, switched ? Layout.widgets_style_switcher_background_active : Layout.widgets_style_switcher_background) && !be) {
-            be = true;
+        if (GUI.RepeatButton(rect, string.Empty, switched ? Layout.widgets_style_switcher_background_active : Layout.widgets_style_switcher_background) && !pressBlocker) {
+            pressBlocker = true;
             if (!UserInteraction.areTherePrivileges || privilegeOverride) WidgetPressed();
         }
         if (contentTexture != null && (!switched || (switched && contentTextureActive == null))) {

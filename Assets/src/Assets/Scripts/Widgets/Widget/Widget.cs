@@ -18,7 +18,7 @@ public class Widget : GUITextObject {
     bool showing = false;
     protected float labelHeight = 0;
     public bool currentlyInUse = false;
-    protected bool be = false;
+    protected bool pressBlocker = false;
     public bool privilegeOverride = false;
 
     protected bool termEditIconAlignTop = false;
@@ -89,7 +89,7 @@ public class Widget : GUITextObject {
             oldContentRect = rect;
         }
         if (Input.GetMouseButtonUp(0)) {
-            be = false;
+            pressBlocker = false;
             currentlyInUse = false;
         }
         labelHeight = Layout.widgets_style_description_height;
@@ -141,8 +141,8 @@ public class Widget : GUITextObject {
             if (labelTerm.name != languageTerm.name) CoreModules.AddDisplayTermEdit(new Vector2(rect.xMax, rect.yMax), labelTerm, false, true);
         }
         DrawContent();
-        if (GUI.RepeatButton(rect, string.Empty, new GUIStyle()) && !be) {
-            be = true;
+        if (GUI.RepeatButton(rect, string.Empty, new GUIStyle()) && !pressBlocker) {
+            pressBlocker = true;
             if (!UserInteraction.areTherePrivileges || privilegeOverride)  WidgetPressed();
         }
     }

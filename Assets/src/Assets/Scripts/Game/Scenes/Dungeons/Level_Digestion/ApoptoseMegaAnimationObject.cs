@@ -69,7 +69,7 @@ public class ApoptoseMegaAnimationObject {
 		renderer.material.SetFloat("_fade", 1f);
 	}
 	public bool Collapse() {
-		bool state6 = false;
+		bool collapsed = false;
 		switch (state) {
 		case COLLAPSE_STATES.PRE_DELAY:
 			collapsePreDelay -= Time.deltaTime;
@@ -120,9 +120,9 @@ public class ApoptoseMegaAnimationObject {
 			renderer.material.SetFloat("_fade", 1 - collapseTime);
 			break;
 		case COLLAPSE_STATES.LEERLAUF:
-			state6 = true;
+			collapsed = true;
 			break;
 		}
-		return state6;
+		return collapsed;
 	}
 }
