@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DialogueSystemLocalized;
 
 public class TiteledBoxIcon
 {
@@ -758,8 +757,4 @@ public class InfoBox : GUITextObject
 	{
 		PlayerPrefsX.SetRect( GetType() + uniqueName, standardBounds );
 	}
-}
-
-namespace DialogueSystemLocalized
-{
 }
